@@ -1,0 +1,16 @@
+using System;
+using System.Windows;
+
+namespace com.Drareno.Utility
+{
+    public class AppFilePath
+    {
+        /// <summary>
+        /// The path ends with a separator, so file names such as DBName can be appended to it
+        /// directly.
+        /// </summary>
+        public static readonly string DBPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"/Drareno/SoNote/";
+
+        public static readonly string DBName = "Notes.ens";
+    }
+}
