@@ -15,6 +15,27 @@ namespace com.Drareno.Resource
         private static ResourceManager Res;
         private FontFamily _fontFamily;
 
+        // Key names in Notes.resx for the registration reminder (RegisterTip).
+        public const string RegisterTip_Register = "RegisterTip_Register";
+        public const string RegisterTip_Content_1 = "RegisterTip_Content_1";
+        public const string RegisterTip_RegNow = "RegisterTip_RegNow";
+        public const string RegisterTip_Content_2 = "RegisterTip_Content_2";
+        public const string RegisterTip_Continue = "RegisterTip_Continue";
+        public const string RegisterTip_LeftTime = "RegisterTip_LeftTime";
+
+        // Key names in Notes.resx for the page setup window (PrintSetting).
+        public const string Print_Setting = "Print_Setting";
+        public const string Print_Size = "Print_Size";
+        public const string Print_Blank = "Print_Blank";
+        public const string Print_Paper_Size = "Print_Paper_Size";
+        public const string Print_With_Height = "Print_With_Height";
+        public const string Print_Page_Blank = "Print_Page_Blank";
+        public const string Print_Up_Down_Blank = "Print_Up_Down_Blank";
+        public const string Print_Left_Right_Blank = "Print_Left_Right_Blank";
+        public const string Print_Bottom_Blank = "Print_Bottom_Blank";
+        public const string Print_Confirm = "Print_Confirm";
+        public const string Print_Cancel = "Print_Cancel";
+
         public static libLan Instance()
         {
             if (libLan.Info == null)
