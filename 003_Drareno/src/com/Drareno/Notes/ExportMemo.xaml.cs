@@ -144,7 +144,7 @@ namespace com.Drareno.Notes
             if (allMBModel != null && allMBModel.Rows.Count > 0)
             {
 
-                // Only boards whose ParentID is the Memo special ID go directly under the root.
+                // Only boards whose PID is the Memo special ID go directly under the root.
                 // Deeper boards are added by the recursion.
                 bindingdata(allMBModel, PicklistServer.GetSpecialMemoID(SpecialMemoType.Memo), root);
             }
@@ -163,9 +163,9 @@ namespace com.Drareno.Notes
         private void bindingdata(DataTable dt, Guid pid, TreeViewItem parentItem)
         {
             /*将DataTable中上一级为父亲id的节点取出*/
-            DataRow[] rows = dt.Select("ParentID ='" + pid.ToString() + "'");
+            DataRow[] rows = dt.Select("PID ='" + pid.ToString() + "'");
             // Guid text is only hex digits and dashes, so it sits unchanged inside the quoted
-            // filter literal. Recursion ends at a board with no children, so ParentID links must
+            // filter literal. Recursion ends at a board with no children, so PID links must
             // not form a loop.
             foreach (DataRow row in rows)
             {
@@ -186,7 +186,7 @@ namespace com.Drareno.Notes
 
                 CheckBox cb = new CheckBox();
                 //设置checkbox的名称
-                cb.Content = row["Name"].ToString();
+                cb.Content = row["Caption"].ToString();
                 cb.Checked += new RoutedEventHandler(CheckBox_Checked);
                 cb.Unchecked += new RoutedEventHandler(CheckBox_UnChecked);
                 cb.Tag = item;
@@ -199,9 +199,9 @@ namespace com.Drareno.Notes
                 // Guid, Boolean and DateTime conversions throw on a malformed or null cell, which
                 // stops loading the tree.
                 item.Tag = new MemoboardModel(new Guid(row["ID"].ToString()),
-                    new Guid(row["ParentID"].ToString()), row["Name"].ToString(), new MemoPosition(row["Position"].ToString()),
-                    Convert.ToBoolean(row["ShowStatus"]), Convert.ToDateTime(row["EditDate"]),
-                    Convert.ToDateTime(row["CreateDate"]));
+                    new Guid(row["PID"].ToString()), row["Caption"].ToString(), new MemoPosition(row["MemoPostion"].ToString()),
+                    Convert.ToBoolean(row["IsLock"]), Convert.ToDateTime(row["Createtime"]),
+                    Convert.ToDateTime(row["Updatetime"]));
                 if (parentItem == null)
                 {
                     MemoTree.Items.Add(item);
@@ -562,30 +562,30 @@ namespace com.Drareno.Notes
             foreach (DataRow row in table.Rows)
             {
                 // Tabs and CRLF pairs are removed so each field stays on its own line. Example:
-                // subject "A\r\nB" is written as "AB". In RTBody each CRLF becomes a space
+                // subject "A\r\nB" is written as "AB". In the rich body each CRLF becomes a space
                 // instead.
                 taskDetail.Append("\t")
-                    .Append(row["Subject"].ToString().Replace("\t", "").Replace("\r\n", string.Empty))
+                    .Append(row["Title"].ToString().Replace("\t", "").Replace("\r\n", string.Empty))
                     .Append("\r\n");
                 taskDetail.Append("\t")
-                    .Append(row["BodyText"].ToString().Replace("\t", "").Replace("\r\n", string.Empty))
+                    .Append(row["Content"].ToString().Replace("\t", "").Replace("\r\n", string.Empty))
                     .Append("\r\n");
-                taskDetail.Append("\t").Append(row["EditDate"])
+                taskDetail.Append("\t").Append(row["ModifyTime"])
                     .Append("\r\n");
-                taskDetail.Append("\t").Append(row["CreateDate"])
+                taskDetail.Append("\t").Append(row["CreateTime"])
                     .Append("\r\n");
-                taskDetail.Append("\t").Append(row["RTBody"].ToString().Replace("\t", "").Replace("\r\n", " "))
+                taskDetail.Append("\t").Append(server.GetEntity(new Guid(row["Id"].ToString())).Rtf?.Replace("\t", "").Replace("\r\n", " "))
                     .Append("\r\n");
-                // Notes whose ParentID equals the Daily special ID get the label DAILY in place of
+                // Notes whose PId equals the Daily special ID get the label DAILY in place of
                 // a board name.
-                if (row["ParentID"].Equals(PicklistServer.GetSpecialMemoID(SpecialMemoType.Daily)))
+                if (new Guid(row["PId"].ToString()) == PicklistServer.GetSpecialMemoID(SpecialMemoType.Daily))
                 {
                     taskDetail.Append("\t").Append("DAILY")
                     .Append("\r\n");
                 }
                 else
                 {
-                    taskDetail.Append("\t").Append(row["Name"])
+                    taskDetail.Append("\t").Append(new MemoboardServer().GetEntity(new Guid(row["PId"].ToString()))?.Caption)
                     .Append("\r\n");
                 }
                 taskDetail.Append("......\r\n");
@@ -616,18 +616,18 @@ namespace com.Drareno.Notes
             {
                 // The file is named by the note's subject with no extension added. Notes with the
                 // same subject overwrite each other's file.
-                string filePath = Path.GetFullPath(path + @"\" + row["Subject"].ToString());
+                string filePath = Path.GetFullPath(path + @"\" + row["Title"].ToString());
                 // Refuses a subject that resolves outside the folder, e.g. "..\x" giving "C:\x"
                 // for folder "C:\out". Also refuses an empty subject, which resolves to the folder
                 // itself. The throw ends the loop, and earlier files stay in place.
                 if (!filePath.StartsWith(baseFolder, StringComparison.OrdinalIgnoreCase) || filePath.Length == baseFolder.Length)
                 {
-                    throw new IOException("Invalid file name: " + row["Subject"].ToString());
+                    throw new IOException("Invalid file name: " + row["Title"].ToString());
                 }
                 FileStream stream = new FileStream(filePath, FileMode.Create);
 
-                // Only BodyText goes into each file. Subject, dates and rich body are left out.
-                byte[] data2 = new UTF8Encoding().GetBytes(row["BodyText"].ToString());
+                // Only Content goes into each file. Title, dates and rich body are left out.
+                byte[] data2 = new UTF8Encoding().GetBytes(row["Content"].ToString());
                 stream.Write(data2, 0, data2.Length);
                 stream.Flush();
                 stream.Close();
@@ -665,22 +665,22 @@ namespace com.Drareno.Notes
                     // create date, body text.
                     string memoboard = @"<tr><td>{0}</td><td>{1}</td><td>{2}</td><td>{3}</td><td>{4}</td><td>{5}</td><td>{6}</td></tr>";
                     string str = string.Empty;
-                    if (new Guid(row["ParentID"].ToString()) == PicklistServer.GetSpecialMemoID(SpecialMemoType.Daily))
+                    if (new Guid(row["PId"].ToString()) == PicklistServer.GetSpecialMemoID(SpecialMemoType.Daily))
                     {
                         str = "DAILY";
                     }
                     else
                     {
-                        str = row["Name"].ToString();
+                        str = new MemoboardServer().GetEntity(new Guid(row["PId"].ToString()))?.Caption;
                     }
                     taskDetail.Append(
                         string.Format(memoboard, i,
-                        row["Subject"].ToString(),
+                        row["Title"].ToString(),
                         str,
-                        row["RTBody"].ToString(),
-                        row["EditDate"].ToString(),
-                        row["CreateDate"].ToString(),
-                        row["BodyText"].ToString()));
+                        server.GetEntity(new Guid(row["Id"].ToString())).Rtf,
+                        row["ModifyTime"].ToString(),
+                        row["CreateTime"].ToString(),
+                        row["Content"].ToString()));
                 }
                 string end = @"</table>
 <br /><br />{0}

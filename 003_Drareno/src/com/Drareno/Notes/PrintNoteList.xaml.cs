@@ -27,7 +27,7 @@ namespace com.Drareno.Notes
 		/// </summary>
         public System.Windows.Size PaperSize = new System.Windows.Size(21, 29.7);
 
-        public string HeaderText = "Microsoft Office Document Image Writer";
+        public string HeaderText = "21*29.7";
 
 		/// <summary>
 		/// 打印内容外距设置。

@@ -17,6 +17,7 @@ namespace com.Drareno.Notes
         public PrintSetting(PrintNoteList d)
         {
             InitializeComponent();
+            ChangeLanguage();
             window = d;
         }
 
@@ -53,7 +54,7 @@ namespace com.Drareno.Notes
             if (customSizePanel != null)
             {
                 // Choosing Custom clears both size boxes so the user types a size. A preset tag
-                // "W*H" is split into the boxes, so "793.7*1122.5" gives "793.7" and "1122.5".
+                // "W*H" in centimetres is split into the boxes, so "21*29.7" gives "21" and "29.7".
                 if (((ComboBoxItem)((ComboBox)sender).SelectedItem).Tag.Equals("Custom"))
                 {
                     customSizePanel.Visibility = Visibility.Visible;
