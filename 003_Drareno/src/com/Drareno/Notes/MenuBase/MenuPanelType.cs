@@ -1,0 +1,8 @@
+namespace com.Drareno.Notes.MenuBase
+{
+    public enum MenuPanelType
+    {
+        Standard,
+        Main
+    }
+}
