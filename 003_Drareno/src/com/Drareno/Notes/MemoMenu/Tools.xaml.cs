@@ -18,7 +18,7 @@ namespace com.Drareno.Notes.MemoMenu
             InitializeComponent();
             SetI18N(ExportItem);
             SetI18N(ImportItem);
-            SetI18N(PrintItem);
+            SetI18N(PrintNotesItem);
             SetI18N(SyncItem);
         }
 
