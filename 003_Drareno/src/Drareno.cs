@@ -805,7 +805,7 @@ public sealed class GradientBrushFactory
 /// </summary>
 public sealed class SharedHolder<T>
 {
-    public static T Value;
+    public static T Instance;
 
     public SharedHolder()
     {

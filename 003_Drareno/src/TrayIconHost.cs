@@ -2,7 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
+using H.NotifyIcon.Core;
 using com.Drareno.Notes;
 using com.Drareno.Notes.MainMenu;
 
@@ -48,16 +49,17 @@ public sealed class TrayIconHost
     /// </summary>
     public void CreateTrayIcon()
     {
-        if (!ConfigProvider.GetInstance().LoadConfigModel().NotepadDisplay.ToLower().Equals("true"))
+        if (!ConfigProvider.GetInstance().LoadConfigModel().NotepadDisplay.ToLower().Equals("right"))
         {
             trayIcon = new TaskbarIcon();
-            trayIcon.IconSource = new BitmapImage(new Uri("..\\..\\SoNote\\Resource\\app.ico", System.UriKind.RelativeOrAbsolute));
+            trayIcon.IconSource = new BitmapImage(new Uri("pack://application:,,,/Resource/app.ico", System.UriKind.RelativeOrAbsolute));
             trayIcon.TrayPopup = main;
             trayIcon.TrayPopupResolved.Closed += TrayPopupClosed;
             trayIcon.PopupActivation = PopupActivationMode.RightClick;
             trayIcon.LeftClickCommand = new LeftClickCommand(new LeftClickCommand.LeftClick(LeftClick));
 
             trayIcon.ToolTipText = "Sonote";
+            trayIcon.ForceCreate();
         }
     }
 

@@ -135,6 +135,8 @@ namespace com.Drareno.Notes
                     button.ShowDialog();
                     if (button.TrialExpired)
                     {
+                        // Hidden, the window is never shown, so Window_Loaded does not run.
+                        this.Visibility = Visibility.Hidden;
                         System.Windows.Application.Current.Shutdown();
                         // Shutdown is only queued, so the early return stops the rest of the
                         // constructor from running.
@@ -148,6 +150,7 @@ namespace com.Drareno.Notes
                 button.ShowDialog();
                 if (button.TrialExpired)
                 {
+                    this.Visibility = Visibility.Hidden;
                     System.Windows.Application.Current.Shutdown();
                     return;
                 }
@@ -404,6 +407,11 @@ namespace com.Drareno.Notes
                 AutoStartManager.SetAutoStart(configProvider.LoadConfigModel().AutoRun);
 
                 ApplyNotepadDisplay();
+                // The start-up tips show until their "don't remind" box is ticked.
+                if (configProvider.LoadConfigModel().IsShowRemind)
+                {
+                    new OpenTrip().Show();
+                }
             }
             catch (Exception ex)
             {
@@ -609,21 +617,21 @@ namespace com.Drareno.Notes
 
                 // The tab is chosen before the delayed show, so the panel opens on the matching
                 // content.
-                if (((memoButton)sender).Name.Equals("mbtnTags"))
+                if (((memoButton)sender).Name.Equals("memoBtnTags"))
                 {
                     ShowTags();
                     this.mainTabs.SelectedItem = this.pickerTab;
                 }
-                else if (((memoButton)sender).Name.Equals("mbtnBoards"))
+                else if (((memoButton)sender).Name.Equals("memoBtnCalendar"))
                 {
                     ShowBoards();
                     this.mainTabs.SelectedItem = this.notesTab;
                 }
-                else if (((memoButton)sender).Name.Equals("mbtnStarNotes"))
+                else if (((memoButton)sender).Name.Equals("memoBtnTools"))
                 {
                     this.mainTabs.SelectedItem = this.iconTab;
                 }
-                else if (((memoButton)sender).Name.Equals("mbtnColors"))
+                else if (((memoButton)sender).Name.Equals("memoBtnColors"))
                 {
                     this.mainTabs.SelectedItem = this.settingsTab;
                 }
@@ -684,22 +692,22 @@ namespace com.Drareno.Notes
             this.cascadePanel.Children.Clear();
 
             DataTable dt = new MemoboardServer().GetAllData();
-            // Root folders are rows whose ParentID is the special folder ID. Only one level of
+            // Root folders are rows whose PID is the special folder ID. Only one level of
             // notes below each folder is listed.
-            DataRow[] foldersForRoot = dt.Select("ParentID=" + PicklistServer.GetSpecialMemoID(SpecialMemoType.Folder) + "");
+            DataRow[] foldersForRoot = dt.Select("PID='" + PicklistServer.GetSpecialMemoID(SpecialMemoType.Folder) + "'");
 
             foreach (DataRow folderforRoot in foldersForRoot)
             {
                 Guid childFolderIDforRoot = new Guid(folderforRoot["ID"].ToString());
-                string childFolderNameforRoot = folderforRoot["Name"].ToString();
+                string childFolderNameforRoot = folderforRoot["Caption"].ToString();
                 CascadingButton cButton = new CascadingButton();
                 cButton.SetParent(new NoteRecord(childFolderIDforRoot, string.Empty, childFolderNameforRoot, new CommandHandler(NavigateToMemo)));
 
-                DataRow[] notesForFolders = dt.Select("ParentID=" + childFolderIDforRoot + "");
+                DataRow[] notesForFolders = dt.Select("PID='" + childFolderIDforRoot + "'");
                 foreach (DataRow noteForFolders in notesForFolders)
                 {
                     Guid noteIDforFolders = new Guid(noteForFolders["ID"].ToString());
-                    string noteNameforFolders = noteForFolders["Name"].ToString();
+                    string noteNameforFolders = noteForFolders["Caption"].ToString();
                     cButton.AddChild(new NoteRecord(noteIDforFolders, string.Empty, noteNameforFolders, new CommandHandler(NavigateToMemo)));
 
                 }
@@ -1018,7 +1026,7 @@ namespace com.Drareno.Notes
         {
             // The position is saved on close so that Window_Loaded can restore it next time.
             new ConfigServer().UpdateToolsPosition(new Position(this.Left, this.Top));
-            reminderScheduler.checkTimer.Stop();
+            reminderScheduler?.checkTimer.Stop();
             // The watcher thread sees this flag within one 5 s sleep and exits.
             Memory_flag = false;
         }
