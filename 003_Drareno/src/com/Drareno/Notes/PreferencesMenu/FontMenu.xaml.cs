@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using com.Drareno.Notes.MenuBase;
 
 namespace com.Drareno.Notes.PreferencesMenu
