@@ -58,7 +58,7 @@ namespace com.Drareno.SqliteServer
 					new SQLiteParameter("@ID", info.Id),
 					new SQLiteParameter("@Action", info.Action),					
 					new SQLiteParameter("@Hotkey", info.Hotkey),
-                    new SQLiteParameter("@HotkeyCode", info.HotkeyCode) 
+                    new SQLiteParameter("@HotkeyCode", info.HotkeyCodeText) 
 					};
 
                 return Convert.ToInt32(SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(), CommandType.Text, strSql, parameters));

@@ -1,0 +1,10 @@
+namespace com.Drareno.Logging
+{
+    public enum LogSeverity
+    {
+        Info,
+        Warning,
+        Error,
+        ERROR = Error
+    }
+}
