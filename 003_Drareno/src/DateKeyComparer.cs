@@ -20,14 +20,14 @@ public sealed class DateKeyComparer
     }
 
     /// <summary>
-    /// 时间比较
+    /// 日期时间比较（精确到分钟）
     /// </summary>
     /// <param name="dateTime"></param>
     /// <param name="datetime"></param>
     /// <returns></returns>
     public static int CompareTimeKeys(DateTime dateTime, DateTime datetime)
     {
-        return Convert.ToDateTime(dateTime.ToString("HH:mm")).CompareTo(Convert.ToDateTime(datetime.ToString("HH:mm")));
+        return Convert.ToDateTime(dateTime.ToString("yyyy-MM-dd HH:mm")).CompareTo(Convert.ToDateTime(datetime.ToString("yyyy-MM-dd HH:mm")));
     }
 
     /// <summary>
@@ -52,13 +52,13 @@ public sealed class DateKeyComparer
     }
 
     /// <summary>
-    /// 输出 23:59 格式时间
+    /// 输出 2009-11-09 23:59 格式时间
     /// </summary>
     /// <param name="datetime"></param>
     /// <returns></returns>
     public static DateTime ToTimeKey(DateTime datetime)
     {
-        return Convert.ToDateTime(datetime.ToString("HH:mm"));
+        return Convert.ToDateTime(datetime.ToString("yyyy-MM-dd HH:mm"));
     }
 
     /// <summary>

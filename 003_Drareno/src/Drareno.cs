@@ -290,7 +290,7 @@ public sealed class DesktopNotesManager
             {
                 te = string.Format(libLan.I18N("next reminder day"), time.ToLongDateString(), time.ToShortTimeString());
             }
-            else if (day == 1 && span.Hours >= 1)
+            else if (day == 1 && span.TotalHours >= 1)
             {
                 te = string.Format(libLan.I18N("next reminder hour"), time.ToShortTimeString());
             }
@@ -529,7 +529,7 @@ public sealed class DesktopNotesManager
         // Recurses until the result is after now and strictly after the current next time.
         if (DateKeyComparer.CompareTimeKeys(DateTime.Now, reTime) > 0 || DateKeyComparer.CompareTimeKeys(next, reTime) >= 0)
         {
-            reTime = NextYear(reTime, next, _mon, _dayOfweek);
+            reTime = NextYear(reTime.AddMonths(1), next, _mon, _dayOfweek);
         }
         return reTime;
     }
@@ -932,7 +932,7 @@ public sealed class ReminderScheduler
                                 NoteServer notes = new NoteServer();
                                 notes.UpdateHasReminder(false, re.NoteID);
                                 ReminderServer rs = new ReminderServer();
-                                rs.Delete(re.ID);
+                                rs.Delete(re.NoteID);
                             }
                             else
                             {

@@ -109,6 +109,7 @@ public sealed partial class HotKeyRegistration
     {
         //先解除原来的快捷鍵
         UnregisterHotKey(_windowHandle, _hotKeyId);
+        hotKeyTable.Remove(_hotKeyId);
 
         //再注册新的快捷鍵
         Init(window, mod, vk, ShortCutStr);
