@@ -218,13 +218,13 @@ namespace com.Drareno.SqliteServer
                 LogModel reminderLog = logServer.GetEntity(LogType.ReminderDelete);
                 List<Guid> memoIDList = new List<Guid>();
                 if (memoLog != null && !string.IsNullOrEmpty(memoLog.Value))
-                    memoIDList.AddRange(memoLog.Value.Split('|').ToList().ConvertAll<Guid>(p => new Guid(p)));
+                    memoIDList.AddRange(memoLog.Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList().ConvertAll<Guid>(p => new Guid(p)));
                 List<Guid> dataIDList = new List<Guid>();
                 if (dataLog != null && !string.IsNullOrEmpty(dataLog.Value))
-                    dataIDList.AddRange(dataLog.Value.Split('|').ToList().ConvertAll<Guid>(p => new Guid(p)));
+                    dataIDList.AddRange(dataLog.Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList().ConvertAll<Guid>(p => new Guid(p)));
                 List<Guid> reminderIDList = new List<Guid>();
                 if (reminderLog != null && !string.IsNullOrEmpty(reminderLog.Value))
-                    reminderIDList.AddRange(reminderLog.Value.Split('|').ToList().ConvertAll<Guid>(p => new Guid(p)));
+                    reminderIDList.AddRange(reminderLog.Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList().ConvertAll<Guid>(p => new Guid(p)));
 
                 //从临时文件中删除对应的数据
                 MemoboardServer memoServer = new MemoboardServer();

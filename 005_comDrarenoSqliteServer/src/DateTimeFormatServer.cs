@@ -17,11 +17,11 @@ namespace com.Drareno.SqliteServer
         {
             try
             {
-                // The SQL names @IsTimeFormat but only @IsDefault is bound, so the outcome depends
-                // on how the provider treats an unbound parameter; errors end up as null.
+                // Errors end up as null.
                 string strSql = "SELECT * FROM DateTimeFormat WHERE IsDefault=@IsDefault AND IsTimeFormat=@IsTimeFormat";
                 SQLiteParameter[] parameters = {
-                                      new SQLiteParameter("@IsDefault", true)
+                                      new SQLiteParameter("@IsDefault", true),
+                                      new SQLiteParameter("@IsTimeFormat", false)
                                   };
                 DataTable dt = SQLiteHelper.ExecuteDataset(SQLiteHelper.GetConnectionStr(), CommandType.Text, strSql, parameters).Tables[0];
                 // Only the first matching row is returned; null means no match or an error.
@@ -52,7 +52,7 @@ namespace com.Drareno.SqliteServer
                 string strSql = "SELECT * FROM DateTimeFormat WHERE IsDefault=@IsDefault AND IsTimeFormat=@IsTimeFormat";
                 SQLiteParameter[] parameters = {
                                       new SQLiteParameter("@IsDefault", true),
-                                      new SQLiteParameter("@IsTimeFormat", false)
+                                      new SQLiteParameter("@IsTimeFormat", true)
                                   };
                 DataTable dt = SQLiteHelper.ExecuteDataset(SQLiteHelper.GetConnectionStr(), CommandType.Text, strSql, parameters).Tables[0];
                 if (dt != null && dt.Rows.Count > 0)

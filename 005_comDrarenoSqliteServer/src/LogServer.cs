@@ -29,8 +29,7 @@ namespace com.Drareno.SqliteServer
                 DataTable dt = SQLiteHelper.ExecuteDataset(SQLiteHelper.GetConnectionStr(), CommandType.Text, strSql, parameters).Tables[0];
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    // Value is passed as both the third and fourth argument.
-                    LogModel model = new LogModel(dt.Rows[0]["ID"].ToString(), dt.Rows[0]["Model"].ToString(), dt.Rows[0]["Value"].ToString(), dt.Rows[0]["Value"].ToString());
+                    LogModel model = new LogModel(dt.Rows[0]["Model"].ToString(), dt.Rows[0]["Operation"].ToString(), dt.Rows[0]["Value"].ToString(), dt.Rows[0]["Description"].ToString());
                     return model;
                 }
                 return null;
@@ -134,9 +133,8 @@ namespace com.Drareno.SqliteServer
         {
             try
             {
-                // The parameters bind no @ID, so which rows WHERE ID=@ID matches depends on how
-                // the provider treats an unbound parameter.
-                string strSql = "UPDATE Log SET Model=@Model,Operation=@Operation,Value=@Value,Description=@Description WHERE ID=@ID";
+                // There is one row per log type, so the row is found by its Model.
+                string strSql = "UPDATE Log SET Model=@Model,Operation=@Operation,Value=@Value,Description=@Description WHERE Model=@Model";
                 SQLiteParameter[] parameters = {
                                                     new SQLiteParameter("@Model",logModel.Model),
                                                     new SQLiteParameter("@Operation",logModel.Operation),
@@ -153,8 +151,8 @@ namespace com.Drareno.SqliteServer
         }
 
         /// <summary>
-        /// Deletes all rows of the table whose name equals the stored Model text; when there is no
-        /// log row, model stays null, and the exception is logged.
+        /// Deletes the log row of that type; when there is none, model stays null, and the
+        /// exception is logged.
         /// </summary>
         private void ClearTable(LogType logType)
         {
@@ -165,10 +163,9 @@ namespace com.Drareno.SqliteServer
                 {
                     model = GetEntity(logType);
                 }
-                // The table name is put into the SQL text, because a table name cannot be bound as
-                // a parameter.
-                string strSql = string.Format("DELETE FROM {0} ", model.Model);
-                SQLiteHelper.ExecuteNonQuery(strSql);
+                // Deletes that log type's row.
+                string strSql = "DELETE FROM Log WHERE Model=@Model";
+                SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(), CommandType.Text, strSql, new SQLiteParameter[] { new SQLiteParameter("@Model", model.Model) });
             }
             catch (Exception ex)
             {

@@ -450,6 +450,10 @@ namespace com.Drareno.SqliteServer
                 {
                     sql += " AND PId = '" + Pid.ToString() + "' ORDER BY ModifyTime ASC";
                 }
+                else if (type == SortType.CreateTime || type == SortType.ModifyTime || type == SortType.Title || type == SortType.Color)
+                {
+                    sql += " AND PId = '" + Pid.ToString() + "' ORDER BY " + type.ToString();
+                }
 
                 DataTable dt = SQLiteHelper.ExecuteDataset(sql).Tables[0];
                 List<NoteModel> reList = new List<NoteModel>();
@@ -992,12 +996,12 @@ namespace com.Drareno.SqliteServer
                 int reDeleteNo = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(), CommandType.Text, sql);
                 foreach (var note in reminderModels)
                 {
-                    ReminderList.Delete(note.ID);
+                    ReminderList.Delete(note.NoteID);
                 }
                 try
                 {
                     LogServer log = new LogServer();
-                    log.Save(string.Join(",", reminderModels.Select(s => s.ID).ToList()), LogType.ReminderDelete);
+                    log.Save(string.Join(",", reminderModels.Select(s => s.NoteID).ToList()), LogType.ReminderDelete);
                     log.Save(string.Join(",", noteModels.Select(s => s.ID).ToList()), LogType.NoteDelete);
                 }
                 catch { }
@@ -1029,12 +1033,12 @@ namespace com.Drareno.SqliteServer
                 {
                     foreach (var note in reminderModels)
                     {
-                        ReminderList.Delete(note.ID);
+                        ReminderList.Delete(note.NoteID);
                     }
                     try
                     {
                         LogServer log = new LogServer();
-                        log.Save(string.Join(",", reminderModels.Select(s => s.ID).ToList()), LogType.ReminderDelete);
+                        log.Save(string.Join(",", reminderModels.Select(s => s.NoteID).ToList()), LogType.ReminderDelete);
                         log.Save(string.Join(",", noteModels.Select(s => s.ID).ToList()), LogType.NoteDelete);
                     }
                     catch { }

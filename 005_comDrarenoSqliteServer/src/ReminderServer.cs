@@ -486,7 +486,7 @@ namespace com.Drareno.SqliteServer
                 if (string.IsNullOrEmpty(filePath))
                 {
                     LogServer logserver = new LogServer();
-                    logserver.Save(NoteIDs, LogType.ReminderDelete);
+                    logserver.Save(string.Join(",", IDs), LogType.ReminderDelete);
                 }
                 // The whole cache is rebuilt rather than dropping each ID. This happens even when
                 // filePath points at another database.

@@ -761,7 +761,7 @@ namespace com.Drareno.Notes
             if (SyncNoteFromView().HasReminder)
             {
                 SyncNoteFromView().HasReminder = false;
-                new ReminderServer().Delete(GetReminder().ID);
+                new ReminderServer().Delete(GetReminder().NoteID);
             }
             SyncNoteFromView().IsTrash = true;
             SyncNoteFromView().PID = PicklistServer.GetSpecialMemoID(SpecialMemoType.Trash);

@@ -26,17 +26,18 @@ namespace com.Drareno.Model
 
     /// <summary>
     /// The boards that are not rows of sys_Memoboard; PicklistServer gives each its fixed ID.
+    /// Memo and Folder are TopLevel (the root of the memoboard tree); GarbageBox is Trash.
     /// </summary>
     public enum SpecialMemoType
     {
         Desktop,
         TopLevel,
-        Memo,
-        Folder,
+        Memo = TopLevel,
+        Folder = TopLevel,
         Daily,
         Reminder,
         Trash,
-        GarbageBox,
+        GarbageBox = Trash,
         New,
         RecentlyUsed,
         Tasks,

@@ -50,19 +50,10 @@ namespace com.Drareno.SqliteServer
         }
 
         /// <summary>
-        /// Fixed IDs 00000000-0000-0000-0000-0000000000NN. TopLevel, Memo and Folder name the
-        /// one root of the memoboard tree; Trash and GarbageBox the one trash.
+        /// Fixed IDs 00000000-0000-0000-0000-0000000000NN, NN = (int)type + 1.
         /// </summary>
         public static Guid GetSpecialMemoID(SpecialMemoType type)
         {
-            if (type == SpecialMemoType.Memo || type == SpecialMemoType.Folder)
-            {
-                type = SpecialMemoType.TopLevel;
-            }
-            else if (type == SpecialMemoType.GarbageBox)
-            {
-                type = SpecialMemoType.Trash;
-            }
             return new Guid(string.Format("00000000-0000-0000-0000-{0:D12}", (int)type + 1));
         }
 
