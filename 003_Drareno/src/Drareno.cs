@@ -16,7 +16,7 @@ using System.Windows.Threading;
 using System.Xml.Linq;
 
 
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 
 using com.Drareno.Utility;
 using com.Drareno.Model;
