@@ -1027,7 +1027,7 @@ namespace com.Drareno.SqliteServer
                 noteModels = GetEntityList(IDs);
                 reminderModels = new ReminderServer().GNoteModelsReminder(noteModels.Select(s => s.ID).ToList());
                 string ids = string.Join("','", IDs);
-                string sql = "DELETE FROM Note WHERE Id IN('" + ids + "') AND IsTrash = 0" + "; DELETE FROM Memoboard WHERE NoteID IN('" + ids + "')";
+                string sql = "DELETE FROM Note WHERE Id IN('" + ids + "')" + "; DELETE FROM Memoboard WHERE NoteID IN('" + ids + "')";
                 int reDeleteNo = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(filePath), CommandType.Text, sql);
                 if (string.IsNullOrEmpty(filePath))
                 {
