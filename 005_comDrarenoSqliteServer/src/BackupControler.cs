@@ -288,7 +288,7 @@ namespace com.Drareno.SqliteServer
                                            ModifyTime = ori.ModifyTime
                                        } into B
                                        where B.tran.ModifyTime < B.ModifyTime
-                                       select B.tran).ToList();
+                                       select oriMemoList.First(o => o.ID == B.tran.ID)).ToList();
                 var insertMemoList1 = oriMemoList.Where(p => !tranMemoList.Select(a => a.ID).Contains(p.ID)).ToList();
                 var updateDataList1 = (from tran in tranDataList
                                        join ori in oriDataList on tran.ID equals ori.ID
@@ -299,7 +299,7 @@ namespace com.Drareno.SqliteServer
                                            ModifyTime = ori.ModifyTime
                                        } into B
                                        where B.tran.ModifyTime < B.ModifyTime
-                                       select B).ToList();
+                                       select new { tran = oriDataList.First(o => o.ID == B.tran.ID), B.IsLock }).ToList();
                 var insertDataList1 = oriDataList.Where(p => !tranDataList.Select(a => a.ID).Contains(p.ID)).ToList();
                 var updateReminderList1 = (from tran in tranReminderList
                                            join ori in oriReminderList on tran.ID equals ori.ID
@@ -309,7 +309,7 @@ namespace com.Drareno.SqliteServer
                                                ModifyTime = ori.ModifyTime
                                            } into B
                                            where B.tran.ModifyTime < B.ModifyTime
-                                           select B.tran).ToList();
+                                           select oriReminderList.First(o => o.ID == B.tran.ID)).ToList();
                 var insertReminderList1 = oriReminderList.Where(p => !tranReminderList.Select(a => a.ID).Contains(p.ID)).ToList();
                 #endregion
                 //将数据同步到当前的数据库中
