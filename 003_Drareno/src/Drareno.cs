@@ -139,7 +139,7 @@ public sealed class DesktopNotesManager
                 if (_isHide)
                 {
                     n.Visibility = System.Windows.Visibility.Visible;
-                    n.GNote().IsHidden = false;
+                    n.NoteInfo.IsHidden = false;
                     n.onSpecial = true;
                 }
                 else
@@ -173,7 +173,7 @@ public sealed class DesktopNotesManager
             {
                 if (Notes[i].IsLoaded)
                 {
-                    if (Notes[i].GNote().ID == ID)
+                    if (Notes[i].NoteInfo.ID == ID)
                     {
                         return Notes[i];
                     }
@@ -888,7 +888,7 @@ public sealed class ReminderScheduler
                                 Note n = DesktopNotesManager.GetInstance().FindNote(re.NoteID);
                                 if (n != null)
                                 {
-                                    n.toolTrash_MouseLeftButtonDownNoAsk(n.btnClose, null);
+                                    n.OnDeleteClicked(n.TrashButtonBorder, null);
                                 }
 
                                 NoteControl nm = MemoboardManager.GetInstance().FindNote(re.NoteID);

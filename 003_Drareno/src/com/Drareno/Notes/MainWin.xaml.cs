@@ -935,7 +935,7 @@ namespace com.Drareno.Notes
         private void hplinkDateTime_Click(object sender, RoutedEventArgs e)
         {
             // The new note starts with the current short date and time.
-            NoteManager.CreateNote(NoteManager.PickRandomNoteColor(), string.Empty).txtDetail.AppendText(DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString());
+            NoteManager.CreateNote(NoteManager.PickRandomNoteColor(), string.Empty).ContentBox.AppendText(DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString());
             Window_Activated();
         }
 

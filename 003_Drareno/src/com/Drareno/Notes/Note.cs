@@ -31,6 +31,22 @@ namespace com.Drareno.Notes
         /// </summary>
         public bool IsModified = false;
 
+        public bool IsLoading = true;
+        public bool onSpecial = false;
+
+        public NoteModel NoteInfo
+        {
+            get { return note; }
+        }
+
+        /// <summary>
+        /// 显示或隐藏工具栏
+        /// </summary>
+        public void ShowHideFooter(bool show)
+        {
+            ContentBorder.BeginAnimation(OpacityProperty, show ? daFadeIn : daFadeOut);
+        }
+
         private DispatcherTimer timerNotesHover = new DispatcherTimer(DispatcherPriority.Normal);
         private DispatcherTimer timerSave = new DispatcherTimer(DispatcherPriority.Normal);
         private DispatcherTimer timerConfigHover = new DispatcherTimer(DispatcherPriority.Normal);
@@ -312,7 +328,7 @@ namespace com.Drareno.Notes
         /// 设置便签
         /// </summary>
         /// <param name="value"></param>
-        public void LoadNote(NoteModel value)
+        public void LoadModel(NoteModel value)
         {
             note = value;
             if (note != null)
@@ -407,7 +423,7 @@ namespace com.Drareno.Notes
                 }
 
                 TiltTransform.Angle = note.Tilt;
-                RebuildFadeAnimations();
+                SetTansparency();
 
                 BodyBorder.Background = new SolidColorBrush(note.Color.ToColor());
                 NoteProfile s;
@@ -543,7 +559,7 @@ namespace com.Drareno.Notes
         /// <summary>
         ///  设置便签颜色的透明度
         /// </summary>
-        public void RebuildFadeAnimations()
+        public void SetTansparency()
         {
             double DestOpa = double.Parse(SyncNoteFromView().Tansparency.Value);
 
@@ -707,8 +723,8 @@ namespace com.Drareno.Notes
                     new NoteServer().Update(SyncNoteFromView());
                 }
                 if (MemoboardManager.GetInstance().memoboardWindow != null
-                    && MemoboardManager.GetInstance().memoboardWindow.GetCurrentMemo() != null
-                    && PicklistServer.IsSpecialMemoId(MemoboardManager.GetInstance().memoboardWindow.GetCurrentMemo().ID))
+                    && MemoboardManager.GetInstance().memoboardWindow.GetCurrentMemoboard() != null
+                    && PicklistServer.IsSpecialMemoId(MemoboardManager.GetInstance().memoboardWindow.GetCurrentMemoboard().ID))
                 {
                     NoteManager.RefreshNoteView(SyncNoteFromView().ID);
                 }
@@ -718,7 +734,7 @@ namespace com.Drareno.Notes
 
         private void Operation_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            ContextMenuLauncher.ShowContextMenu<Note>(this, sender, PlacementMode.Relative, MenuKind.NoteOperation);
+            ContextMenuLauncher.ShowContextMenu<Note>(this, sender, PlacementMode.Relative, MenuKind.Note);
         }
 
         private void tbTitle_TextChanged(object sender, TextChangedEventArgs e)
@@ -761,7 +777,7 @@ namespace com.Drareno.Notes
             if (SyncNoteFromView().HasReminder)
             {
                 SyncNoteFromView().HasReminder = false;
-                new ReminderServer().Delete(GetReminder().ID);
+                new ReminderServer().Delete(SyncNoteFromView().ID);
             }
             SyncNoteFromView().IsTrash = true;
             SyncNoteFromView().PID = PicklistServer.GetSpecialMemoID(SpecialMemoType.Trash);
@@ -935,17 +951,17 @@ namespace com.Drareno.Notes
 
         private void tbContent_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
-            ContextMenuLauncher.ShowContextMenu<Note>(this, ExpandedGrid, PlacementMode.MousePoint, MenuKind.NoteContent);
+            ContextMenuLauncher.ShowContextMenu<Note>(this, ExpandedGrid, PlacementMode.MousePoint, MenuKind.Editor);
         }
 
         private void tbTitle_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
-            ContextMenuLauncher.ShowContextMenu<Note>(this, ExpandedGrid, PlacementMode.MousePoint, MenuKind.NoteTitle);
+            ContextMenuLauncher.ShowContextMenu<Note>(this, ExpandedGrid, PlacementMode.MousePoint, MenuKind.Title);
         }
 
         private void inkCanvas1_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
-            ContextMenuLauncher.ShowContextMenu<Note>(this, ExpandedGrid, PlacementMode.MousePoint, MenuKind.NoteInk);
+            ContextMenuLauncher.ShowContextMenu<Note>(this, ExpandedGrid, PlacementMode.MousePoint, MenuKind.Ink);
         }
 
         /// <summary>

@@ -45,8 +45,8 @@ namespace com.Drareno.Notes.NoteMenus
                 // SetTansparency runs after NoteInfo is filled in, so it applies the values just
                 // stored rather than the previous level.
                 SharedHolder<Note>.Instance.SetTansparency();
-                // Note exposes its changed flag as isModified_, while NoteControl uses isModified.
-                SharedHolder<Note>.Instance.isModified_=true;
+                // Note exposes its changed flag as IsModified, while NoteControl uses isDirty.
+                SharedHolder<Note>.Instance.IsModified=true;
                 return;
             }
             if(SharedHolder<NoteControl>.Instance!=null){
@@ -54,7 +54,7 @@ namespace com.Drareno.Notes.NoteMenus
                 SharedHolder<NoteControl>.Instance.NoteInfo.Tansparency.Index=1;
                 SharedHolder<NoteControl>.Instance.NoteInfo.Tansparency.Name="Tansparency_0.1";
                 SharedHolder<NoteControl>.Instance.SetTansparency();
-                SharedHolder<NoteControl>.Instance.isModified=true;
+                SharedHolder<NoteControl>.Instance.isDirty=true;
             }
             
         }
@@ -68,7 +68,7 @@ namespace com.Drareno.Notes.NoteMenus
                 SharedHolder<Note>.Instance.NoteInfo.Tansparency.Value="0.3";
                 SharedHolder<Note>.Instance.NoteInfo.Tansparency.Name="Tansparency_0.3";
                 SharedHolder<Note>.Instance.SetTansparency();
-                SharedHolder<Note>.Instance.isModified_=true;
+                SharedHolder<Note>.Instance.IsModified=true;
                 return;
             }
             if(SharedHolder<NoteControl>.Instance!=null){
@@ -76,7 +76,7 @@ namespace com.Drareno.Notes.NoteMenus
                 SharedHolder<NoteControl>.Instance.NoteInfo.Tansparency.Value="0.3";
                 SharedHolder<NoteControl>.Instance.NoteInfo.Tansparency.Name="Tansparency_0.3";
                 SharedHolder<NoteControl>.Instance.SetTansparency();
-                SharedHolder<NoteControl>.Instance.isModified=true;
+                SharedHolder<NoteControl>.Instance.isDirty=true;
             }
         }
 
@@ -87,7 +87,7 @@ namespace com.Drareno.Notes.NoteMenus
                 SharedHolder<Note>.Instance.NoteInfo.Tansparency.Value="0.5";
                 SharedHolder<Note>.Instance.NoteInfo.Tansparency.Name="Tansparency_0.5";
                 SharedHolder<Note>.Instance.SetTansparency();
-                SharedHolder<Note>.Instance.isModified_=true;
+                SharedHolder<Note>.Instance.IsModified=true;
                 return;
             }
             if(SharedHolder<NoteControl>.Instance!=null){
@@ -95,7 +95,7 @@ namespace com.Drareno.Notes.NoteMenus
                 SharedHolder<NoteControl>.Instance.NoteInfo.Tansparency.Value="0.5";
                 SharedHolder<NoteControl>.Instance.NoteInfo.Tansparency.Name="Tansparency_0.5";
                 SharedHolder<NoteControl>.Instance.SetTansparency();
-                SharedHolder<NoteControl>.Instance.isModified=true;
+                SharedHolder<NoteControl>.Instance.isDirty=true;
             }
         }
 
@@ -106,7 +106,7 @@ namespace com.Drareno.Notes.NoteMenus
                 SharedHolder<Note>.Instance.NoteInfo.Tansparency.Value="0.7";
                 SharedHolder<Note>.Instance.NoteInfo.Tansparency.Name="Tansparency_0.7";
                 SharedHolder<Note>.Instance.SetTansparency();
-                SharedHolder<Note>.Instance.isModified_=true;
+                SharedHolder<Note>.Instance.IsModified=true;
                 return;
             }
             if(SharedHolder<NoteControl>.Instance!=null){
@@ -114,7 +114,7 @@ namespace com.Drareno.Notes.NoteMenus
                 SharedHolder<NoteControl>.Instance.NoteInfo.Tansparency.Value="0.7";
                 SharedHolder<NoteControl>.Instance.NoteInfo.Tansparency.Name="Tansparency_0.7";
                 SharedHolder<NoteControl>.Instance.SetTansparency();
-                SharedHolder<NoteControl>.Instance.isModified=true;
+                SharedHolder<NoteControl>.Instance.isDirty=true;
             }
         }
 		protected override void Dispose(bool isDisposed)

@@ -71,11 +71,11 @@ namespace com.Drareno.Notes.NoteTitle
             {
                 // SharedHolder<Note> is checked first; when both a Note and a NoteControl are
                 // held, only the Note's title is recoloured.
-                SharedHolder<Note>.Instance.m_textBlockTitle.Foreground = new System.Windows.Media.SolidColorBrush(c);
+                SharedHolder<Note>.Instance.TitleBox.Foreground = new System.Windows.Media.SolidColorBrush(c);
 
                 // Marks the note changed so the new colour is saved; the brush alone is not
                 // persisted.
-                SharedHolder<Note>.Instance.isDirty = true;
+                SharedHolder<Note>.Instance.IsModified = true;
                 return;
             }
 

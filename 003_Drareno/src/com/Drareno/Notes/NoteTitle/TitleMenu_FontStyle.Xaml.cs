@@ -36,9 +36,9 @@ namespace com.Drareno.Notes.NoteTitle
             if (SharedHolder<Note>.Instance != null)
             {
                 // Italic is set, never toggled, so choosing the item again leaves the text italic.
-                SharedHolder<Note>.Instance.m_textBlockTitle.FontStyle = FontStyles.Italic;
+                SharedHolder<Note>.Instance.TitleBox.FontStyle = FontStyles.Italic;
                 // Flags the note as changed so the style is kept.
-                SharedHolder<Note>.Instance.isDirty = true;
+                SharedHolder<Note>.Instance.IsModified = true;
                 return;
             }
 

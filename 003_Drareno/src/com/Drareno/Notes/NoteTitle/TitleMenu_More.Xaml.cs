@@ -37,7 +37,7 @@ namespace com.Drareno.Notes.NoteTitle
             if (SharedHolder<Note>.Instance != null)
             {
                 // Select All changes no text, so isDirty is left unchanged here.
-                ApplicationCommands.SelectAll.Execute(null, SharedHolder<Note>.Instance.m_textBlockTitle);
+                ApplicationCommands.SelectAll.Execute(null, SharedHolder<Note>.Instance.TitleBox);
                 return;
             }
 
@@ -54,10 +54,10 @@ namespace com.Drareno.Notes.NoteTitle
             {
                 // Setting SelectedText replaces the current selection, or inserts at the caret
                 // when nothing is selected.
-                SharedHolder<Note>.Instance.m_textBlockTitle.SelectedText = DateTime.Now.ToShortDateString();
+                SharedHolder<Note>.Instance.TitleBox.SelectedText = DateTime.Now.ToShortDateString();
 
                 // Inserting text changes the note, so it is marked for saving.
-                SharedHolder<Note>.Instance.isDirty = true;
+                SharedHolder<Note>.Instance.IsModified = true;
                 return;
             }
 
@@ -74,9 +74,9 @@ namespace com.Drareno.Notes.NoteTitle
             {
                 // ToShortTimeString follows the current culture, so the inserted text varies by
                 // locale.
-                SharedHolder<Note>.Instance.m_textBlockTitle.SelectedText = DateTime.Now.ToShortTimeString();
+                SharedHolder<Note>.Instance.TitleBox.SelectedText = DateTime.Now.ToShortTimeString();
 
-                SharedHolder<Note>.Instance.isDirty = true;
+                SharedHolder<Note>.Instance.IsModified = true;
                 return;
             }
 
@@ -93,9 +93,9 @@ namespace com.Drareno.Notes.NoteTitle
             {
                 // DateTime.Now is read twice, so near midnight the date and time parts can come
                 // from different days.
-                SharedHolder<Note>.Instance.m_textBlockTitle.SelectedText = DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString();
+                SharedHolder<Note>.Instance.TitleBox.SelectedText = DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString();
 
-                SharedHolder<Note>.Instance.isDirty = true;
+                SharedHolder<Note>.Instance.IsModified = true;
                 return;
             }
 
