@@ -107,7 +107,7 @@ public sealed class MemoboardManager : IDisposable
             {
                 if (noteControls[i].IsLoaded )
                 {
-                    if (noteControls[i].getNote().ID == noteID)
+                    if (noteControls[i].NoteInfo.ID == noteID)
                     {
                         return noteControls[i];
                     }
@@ -166,7 +166,7 @@ public sealed class MemoboardManager : IDisposable
     public Position ComputeNextPosition(MemoPosition oldPosition)
     {
         setMemoPosition(oldPosition);
-        Position memoline = oldPosition.Position;
+        Position memoline = new Position(note_width, note_height);
         //for the first time
         if (currentPosition == null)
         {
