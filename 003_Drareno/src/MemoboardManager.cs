@@ -107,7 +107,7 @@ public sealed class MemoboardManager : IDisposable
             {
                 if (noteControls[i].IsLoaded )
                 {
-                    if (noteControls[i].NoteInfo.ID == noteID)
+                    if (noteControls[i].getNote().ID == noteID)
                     {
                         return noteControls[i];
                     }

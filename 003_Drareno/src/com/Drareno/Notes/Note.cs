@@ -993,6 +993,7 @@ namespace com.Drareno.Notes
             }
             if (key == Key.T && modifiers == ModifierKeys.Control)
             {
+                SharedHolder<Note>.Instance = this;
                 DesktopNotesManager.GetInstance().CenterWindowOnNote(this, new AssignTags());
                 e.Handled = true;
                 return;

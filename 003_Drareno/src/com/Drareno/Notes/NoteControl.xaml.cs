@@ -57,6 +57,11 @@ namespace com.Drareno.Notes
             get { return note; }
         }
 
+        public NoteModel getNote()
+        {
+            return note;
+        }
+
         /// <summary>
         /// 设置便签
         /// </summary>
