@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using com.Drareno.Model;
 using com.Drareno.SqliteServer;
 using com.Drareno.Utility;
@@ -7,8 +8,9 @@ using Xunit;
 namespace Drareno.Tests
 {
     /// <summary>
-    /// The data calls the memoboard's Trash menu makes (MemoMenu/Trash.xaml.cs): restore takes
-    /// every trashed note out of the trash, empty deletes the trashed notes and only those.
+    /// The data calls behind the memoboard's Trash menu (MemoMenu/Trash.xaml.cs, through
+    /// Memoboards.RestoreNote and EmptyTrash): restore takes the selected note out of the trash,
+    /// empty deletes the trashed notes and only those.
     /// </summary>
     public class MenuTests
     {
@@ -34,22 +36,17 @@ namespace Drareno.Tests
         }
 
         [Fact]
-        public void RestoreTakesEveryTrashedNoteOutOfTheTrash()
+        public void RestoreTakesTheSelectedNoteOutOfTheTrash()
         {
             TestDb.Fresh();
-            NoteModel first = InsertNote(true);
-            NoteModel second = InsertNote(true);
+            NoteModel selected = InsertNote(true);
+            NoteModel other = InsertNote(true);
 
-            // As Trash.Restore_MouseUp does.
-            NoteServer noteServer = new NoteServer();
-            foreach (NoteModel model in noteServer.GetTrashNotes())
-            {
-                noteServer.UpdateIsTrash(false, model.ID);
-            }
+            // As Memoboards.RestoreNote does for the selected note.
+            new NoteServer().UpdateIsTrash(false, selected.ID);
 
-            Assert.Empty(noteServer.GetTrashNotes());
-            Assert.False(noteServer.GetEntity(first.ID).IsTrash);
-            Assert.False(noteServer.GetEntity(second.ID).IsTrash);
+            Assert.False(new NoteServer().GetEntity(selected.ID).IsTrash);
+            Assert.Equal(new[] { other.ID }, new NoteServer().GetTrashNotes().Select(n => n.ID));
         }
 
         [Fact]
@@ -59,7 +56,7 @@ namespace Drareno.Tests
             NoteModel trashed = InsertNote(true);
             NoteModel kept = InsertNote(false);
 
-            // As Trash.Empty_MouseUp does.
+            // As Memoboards.EmptyTrash does.
             Assert.Equal(1, new NoteServer().DeleteTrashNotes());
 
             Assert.Empty(new NoteServer().GetTrashNotes());

@@ -1,13 +1,11 @@
 using System.Windows.Input;
-using com.Drareno.Model;
 using com.Drareno.Resource;
-using com.Drareno.SqliteServer;
 using com.Drareno.Notes.MenuBase;
 
 namespace com.Drareno.Notes.MemoMenu
 {
     /// <summary>
-    /// 回收站菜单：还原、清空回收站
+    /// 回收站菜单：还原选中的便签、清空回收站
     /// </summary>
     public sealed partial class Trash : PopupEx
     {
@@ -23,23 +21,14 @@ namespace com.Drareno.Notes.MemoMenu
             control.Title = libLan.I18N(control, "menu.", string.Empty);
         }
 
-        /// <summary>
-        /// Takes every note in the trash out of it.
-        /// </summary>
         private void Restore_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            NoteServer noteServer = new NoteServer();
-            foreach (NoteModel model in noteServer.GetTrashNotes())
-            {
-                noteServer.UpdateIsTrash(false, model.ID);
-            }
-            NoteManager.LoadSpecialMemoNotes(SpecialMemoType.Trash);
+            MemoboardManager.GetInstance().memoboardWindow.RestoreNote();
         }
 
         private void Empty_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            new NoteServer().DeleteTrashNotes();
-            NoteManager.LoadSpecialMemoNotes(SpecialMemoType.Trash);
+            MemoboardManager.GetInstance().memoboardWindow.EmptyTrash();
         }
     }
 }

@@ -60,11 +60,11 @@ namespace com.Drareno.Notes.NoteMenus
             Guid noteId = Guid.Empty;
             if (SharedHolder<Note>.Instance != null)
             {
-                noteId = SharedHolder<Note>.Instance.SyncNoteFromView().ID;
+                noteId = SharedHolder<Note>.Instance.NoteInfo.ID;
             }
             else if (SharedHolder<NoteControl>.Instance != null)
             {
-                noteId = SharedHolder<NoteControl>.Instance.getNote().ID;
+                noteId = SharedHolder<NoteControl>.Instance.NoteInfo.ID;
             }
             else
             {
