@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using com.Drareno.Model;
 using com.Drareno.SqliteServer;
-using com.Drareno.Utility;
 using Xunit;
 
 namespace Drareno.Tests
@@ -16,20 +15,7 @@ namespace Drareno.Tests
     {
         private static NoteModel InsertNote(bool isTrash)
         {
-            NoteModel model = new NoteModel();
-            model.ID = GUIDEx.Get();
-            model.PID = PicklistServer.GetSpecialMemoID(isTrash ? SpecialMemoType.Trash : SpecialMemoType.Desktop);
-            model.Position = new Position(10, 10);
-            model.Size = new Position(200, 180);
-            model.Title = "title";
-            model.TitleFormat = new TextboxStyle(string.Empty);
-            model.Content = "content";
-            model.Rtf = string.Empty;
-            model.Style = "None";
-            model.Color = new NoteColor("#FFFFFF00");
-            model.NoteType = PicklistServer.GPicklistModel(1, "Type", "Type");
-            model.Tansparency = PicklistServer.GPicklistModel(1, "Type", "Tansparency");
-            model.Tag = new Tag();
+            NoteModel model = TestDb.NewNote(PicklistServer.GetSpecialMemoID(isTrash ? SpecialMemoType.Trash : SpecialMemoType.Desktop), "title", "content", string.Empty);
             model.IsTrash = isTrash;
             Assert.Equal(1, new NoteServer().Insert(model));
             return model;
