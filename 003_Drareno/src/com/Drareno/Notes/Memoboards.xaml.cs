@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using com.Drareno.Utility;
 using com.Drareno.Model;
 using com.Drareno.SqliteServer;
@@ -88,6 +89,7 @@ namespace com.Drareno.Notes
             }
             currentMemoboard = memoboard;
             selectedNoteControl = null;
+            BoardNameBox.Text = memoboard.Caption;
             RefreshAll();
         }
 
@@ -204,6 +206,64 @@ namespace com.Drareno.Notes
             return MemoboardManager.GetInstance().CreateMemoPosition();
         }
 
+        /// <summary>
+        /// 新建便签板
+        /// </summary>
+        public void NewMemoboard()
+        {
+            MemoboardModel memoboard = new MemoboardModel(GUIDEx.Get(), PicklistServer.GetSpecialMemoID(SpecialMemoType.Folder), libLan.I18N("memoboards.NewCaption"), NewMemoPosition(), false, DateTime.Now, DateTime.Now);
+            new MemoboardServer().Insert(memoboard);
+            setFocusNote(memoboard.ID);
+            BoardNameBox.Focus();
+            BoardNameBox.SelectAll();
+        }
+
+        /// <summary>
+        /// 以名称框的文字重命名当前便签板
+        /// </summary>
+        public void RenameMemoboard()
+        {
+            if (!PicklistServer.IsSpecialMemoId(currentMemoboard.ID))
+            {
+                currentMemoboard.Caption = BoardNameBox.Text;
+                new MemoboardServer().Update(currentMemoboard);
+                RefreshAll();
+            }
+        }
+
+        /// <summary>
+        /// 删除当前便签板，其便签移入回收站
+        /// </summary>
+        public void DeleteMemoboard()
+        {
+            if (!PicklistServer.IsSpecialMemoId(currentMemoboard.ID))
+            {
+                new MemoboardServer().Delete(currentMemoboard);
+                setFocusNote(PicklistServer.GetSpecialMemoID(SpecialMemoType.New));
+            }
+        }
+
+        /// <summary>
+        /// 还原回收站中选中的便签
+        /// </summary>
+        public void RestoreNote()
+        {
+            if (selectedNoteControl != null)
+            {
+                new NoteServer().UpdateIsTrash(false, selectedNoteControl.NoteInfo.ID);
+                RefreshAll();
+            }
+        }
+
+        /// <summary>
+        /// 清空回收站
+        /// </summary>
+        public void EmptyTrash()
+        {
+            new NoteServer().DeleteTrashNotes();
+            RefreshAll();
+        }
+
         private void LoadSearchHistory()
         {
             SearchBox.Items.Clear();
@@ -232,6 +292,14 @@ namespace com.Drareno.Notes
             if (!isLoadingBoards && BoardList.SelectedItem != null)
             {
                 setFocusNote(((MemoboardModel)BoardList.SelectedItem).ID);
+            }
+        }
+
+        private void BoardNameBox_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Enter)
+            {
+                RenameMemoboard();
             }
         }
 
