@@ -224,6 +224,11 @@ namespace com.Drareno.Notes
             ContextMenuLauncher.ShowContextMenu<NoteControl>(this, m_textbox, PlacementMode.MousePoint, MenuKind.Title);
         }
 
+        private void ContentBox_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            ContextMenuLauncher.ShowContextMenu<NoteControl>(this, ContentBox, PlacementMode.MousePoint, MenuKind.Note);
+        }
+
         public void Dispose()
         {
             timerSave.Stop();
