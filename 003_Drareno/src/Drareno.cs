@@ -16,7 +16,7 @@ using System.Windows.Threading;
 using System.Xml.Linq;
 
 
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 
 using com.Drareno.Utility;
 using com.Drareno.Model;
@@ -139,7 +139,7 @@ public sealed class DesktopNotesManager
                 if (_isHide)
                 {
                     n.Visibility = System.Windows.Visibility.Visible;
-                    n.GNote().IsHidden = false;
+                    n.NoteInfo.IsHidden = false;
                     n.onSpecial = true;
                 }
                 else
@@ -173,7 +173,7 @@ public sealed class DesktopNotesManager
             {
                 if (Notes[i].IsLoaded)
                 {
-                    if (Notes[i].GNote().ID == ID)
+                    if (Notes[i].NoteInfo.ID == ID)
                     {
                         return Notes[i];
                     }
@@ -290,7 +290,7 @@ public sealed class DesktopNotesManager
             {
                 te = string.Format(libLan.I18N("next reminder day"), time.ToLongDateString(), time.ToShortTimeString());
             }
-            else if (day == 1 && span.Hours >= 1)
+            else if (day == 1 && span.TotalHours >= 1)
             {
                 te = string.Format(libLan.I18N("next reminder hour"), time.ToShortTimeString());
             }
@@ -529,7 +529,7 @@ public sealed class DesktopNotesManager
         // Recurses until the result is after now and strictly after the current next time.
         if (DateKeyComparer.CompareTimeKeys(DateTime.Now, reTime) > 0 || DateKeyComparer.CompareTimeKeys(next, reTime) >= 0)
         {
-            reTime = NextYear(reTime, next, _mon, _dayOfweek);
+            reTime = NextYear(reTime.AddMonths(1), next, _mon, _dayOfweek);
         }
         return reTime;
     }
@@ -805,7 +805,7 @@ public sealed class GradientBrushFactory
 /// </summary>
 public sealed class SharedHolder<T>
 {
-    public static T Value;
+    public static T Instance;
 
     public SharedHolder()
     {
@@ -888,7 +888,7 @@ public sealed class ReminderScheduler
                                 Note n = DesktopNotesManager.GetInstance().FindNote(re.NoteID);
                                 if (n != null)
                                 {
-                                    n.toolTrash_MouseLeftButtonDownNoAsk(n.btnClose, null);
+                                    n.OnDeleteClicked(n.TrashButtonBorder, null);
                                 }
 
                                 NoteControl nm = MemoboardManager.GetInstance().FindNote(re.NoteID);
@@ -932,7 +932,7 @@ public sealed class ReminderScheduler
                                 NoteServer notes = new NoteServer();
                                 notes.UpdateHasReminder(false, re.NoteID);
                                 ReminderServer rs = new ReminderServer();
-                                rs.Delete(re.ID);
+                                rs.Delete(re.NoteID);
                             }
                             else
                             {

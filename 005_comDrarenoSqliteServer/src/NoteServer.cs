@@ -450,6 +450,10 @@ namespace com.Drareno.SqliteServer
                 {
                     sql += " AND PId = '" + Pid.ToString() + "' ORDER BY ModifyTime ASC";
                 }
+                else if (type == SortType.CreateTime || type == SortType.ModifyTime || type == SortType.Title || type == SortType.Color)
+                {
+                    sql += " AND PId = '" + Pid.ToString() + "' ORDER BY " + type.ToString();
+                }
 
                 DataTable dt = SQLiteHelper.ExecuteDataset(sql).Tables[0];
                 List<NoteModel> reList = new List<NoteModel>();
@@ -992,12 +996,12 @@ namespace com.Drareno.SqliteServer
                 int reDeleteNo = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(), CommandType.Text, sql);
                 foreach (var note in reminderModels)
                 {
-                    ReminderList.Delete(note.ID);
+                    ReminderList.Delete(note.NoteID);
                 }
                 try
                 {
                     LogServer log = new LogServer();
-                    log.Save(string.Join(",", reminderModels.Select(s => s.ID).ToList()), LogType.ReminderDelete);
+                    log.Save(string.Join(",", reminderModels.Select(s => s.NoteID).ToList()), LogType.ReminderDelete);
                     log.Save(string.Join(",", noteModels.Select(s => s.ID).ToList()), LogType.NoteDelete);
                 }
                 catch { }
@@ -1023,18 +1027,18 @@ namespace com.Drareno.SqliteServer
                 noteModels = GetEntityList(IDs);
                 reminderModels = new ReminderServer().GNoteModelsReminder(noteModels.Select(s => s.ID).ToList());
                 string ids = string.Join("','", IDs);
-                string sql = "DELETE FROM Note WHERE Id IN('" + ids + "') AND IsTrash = 0" + "; DELETE FROM Memoboard WHERE NoteID IN('" + ids + "')";
+                string sql = "DELETE FROM Note WHERE Id IN('" + ids + "')" + "; DELETE FROM Memoboard WHERE NoteID IN('" + ids + "')";
                 int reDeleteNo = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(filePath), CommandType.Text, sql);
                 if (string.IsNullOrEmpty(filePath))
                 {
                     foreach (var note in reminderModels)
                     {
-                        ReminderList.Delete(note.ID);
+                        ReminderList.Delete(note.NoteID);
                     }
                     try
                     {
                         LogServer log = new LogServer();
-                        log.Save(string.Join(",", reminderModels.Select(s => s.ID).ToList()), LogType.ReminderDelete);
+                        log.Save(string.Join(",", reminderModels.Select(s => s.NoteID).ToList()), LogType.ReminderDelete);
                         log.Save(string.Join(",", noteModels.Select(s => s.ID).ToList()), LogType.NoteDelete);
                     }
                     catch { }
