@@ -113,10 +113,10 @@ namespace com.Drareno.Notes
 			tempDoc.Blocks.Clear();
 			NoteServer noteServer = new NoteServer();
 
-			// Batch mode reads every id in NoteIds; otherwise only NoteId is read.
+			// Batch mode reads every note id in NoteIds; otherwise only NoteId is read.
 			if (IsBatchMode)
 			{
-				List<NoteModel> reslut = noteServer.GetNotesModelDetail(NoteIds, true);
+				List<NoteModel> reslut = noteServer.GetEntityList(NoteIds);
 				FlowDocument Doc = new FlowDocument();
 				foreach (NoteModel nm in reslut)
 				{
