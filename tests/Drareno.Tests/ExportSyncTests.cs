@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using com.Drareno.Model;
+using com.Drareno.SqliteServer;
+using com.Drareno.Utility;
+using Xunit;
+
+namespace Drareno.Tests
+{
+    // ExportMemo, ImportMemo, PrintNoteList and GoogleSync are WPF windows; these tests run what
+    // they call, in the order they call it, and read the columns and members their code reads.
+    public class ExportSyncTests
+    {
+        private static readonly Guid Memo = PicklistServer.GetSpecialMemoID(SpecialMemoType.Memo);
+
+        private static string TempFile(string ext)
+        {
+            return Path.Combine(TestEnvironment.Root, Guid.NewGuid().ToString("N") + ext);
+        }
+
+        private static MemoboardModel NewBoard(string caption)
+        {
+            MemoboardModel board = new MemoboardModel(Guid.NewGuid(), Memo, caption, new MemoPosition(string.Empty), false, DateTime.Now, DateTime.Now);
+            new MemoboardServer().Insert(board);
+            return board;
+        }
+
+        // As Note.cs saves a locked note: content and rich text encrypted with the password.
+        private static NoteModel NewLockedNote(Guid pid, string title, string content, string rtf)
+        {
+            NoteModel note = TestDb.NewNote(pid, title, DES.EncryptDES(content, new UserServer().GetDESPassword()), "");
+            note.Rtf = DES.EncryptDES(rtf, new UserServer().GetDESPassword());
+            note.IsLock = true;
+            new NoteServer().Insert(note);
+            return note;
+        }
+
+        [Fact]
+        public void ExportReadsTheTickedBoardsAndTakesLockedNotesOnlyWhenAsked()
+        {
+            TestDb.Fresh();
+            new UserServer().SetPassword("pw");
+            MemoboardModel a = NewBoard("Work");
+            MemoboardModel b = NewBoard("Home");
+            MemoboardModel untouched = NewBoard("Other");
+            NoteModel onA = TestDb.NewNote(a.ID, "Plan", "open", "");
+            onA.Rtf = "rich plan";
+            new NoteServer().Insert(onA);
+            new NoteServer().Insert(TestDb.NewNote(untouched.ID, "Not ticked", "", ""));
+            NoteModel locked = NewLockedNote(b.ID, "Diary", "dear diary", "rich diary");
+
+            // The board tree (bindingdata): the boards under the Memo root, read as the window reads them.
+            DataRow[] rows = new MemoboardServer().GetAllData().Select("PID ='" + Memo.ToString() + "'");
+            MemoboardModel read = rows.Select(row => new MemoboardModel(new Guid(row["ID"].ToString()),
+                new Guid(row["PID"].ToString()), row["Caption"].ToString(), new MemoPosition(row["MemoPostion"].ToString()),
+                Convert.ToBoolean(row["IsLock"]), Convert.ToDateTime(row["Createtime"]), Convert.ToDateTime(row["Updatetime"])))
+                .Single(m => m.ID == a.ID);
+            Assert.Equal(3, rows.Length);
+            Assert.Equal("Work", read.Caption);
+            List<Guid> ticked = new List<Guid> { a.ID, b.ID };
+
+            // Save2Daily without and with the protect box.
+            string without = TempFile(".sondb");
+            BackupControler.Export2DB(ticked, false, without);
+            Assert.Equal(new[] { onA.ID }, new NoteServer().GetAllDataList(without).Select(n => n.ID));
+            string with = TempFile(".sondb");
+            BackupControler.Export2DB(ticked, true, with);
+            Assert.Equal(new[] { a.ID, b.ID }.OrderBy(g => g), new MemoboardServer().GetAllEntity(with).Select(m => m.ID).OrderBy(g => g));
+            Assert.Equal(2, new NoteServer().GetAllDataList(with).Count);
+
+            // Save2Txt, Save2Excl and Save2Ink: the detail rows, the board name and the rich body.
+            NoteServer server = new NoteServer();
+            Assert.Single(server.GMemoboardModelNotesDetail(ticked, false).Rows);
+            DataRow row2 = server.GMemoboardModelNotesDetail(ticked, true).Rows.Cast<DataRow>().Single(r => new Guid(r["Id"].ToString()) == locked.ID);
+            Assert.Equal("Diary", row2["Title"].ToString());
+            Assert.Equal("dear diary", row2["Content"].ToString());
+            Assert.IsType<DateTime>(row2["ModifyTime"]);
+            Assert.IsType<DateTime>(row2["CreateTime"]);
+            Assert.Equal("Home", new MemoboardServer().GetEntity(new Guid(row2["PId"].ToString()))?.Caption);
+            Assert.Equal("rich diary", server.GetEntity(new Guid(row2["Id"].ToString())).Rtf);
+            Assert.NotEqual(PicklistServer.GetSpecialMemoID(SpecialMemoType.Daily), new Guid(row2["PId"].ToString()));
+        }
+
+        [Fact]
+        public void ImportBringsBackRemindersAndKeepsLockedNotesLocked()
+        {
+            TestDb.Fresh();
+            new UserServer().SetPassword("pw");
+            MemoboardModel board = NewBoard("Work");
+            NoteModel note = TestDb.NewNote(board.ID, "Call", "", "");
+            new NoteServer().Insert(note);
+            DateTime at = new DateTime(2030, 1, 2, 3, 4, 5);
+            new ReminderServer().SaveDatatoDb(new ReminderModel
+            {
+                ID = Guid.NewGuid(), NoteID = note.ID, ReminderTime = at, RepeatTime = "",
+                RepeatType = PicklistServer.GPicklistModel(1, "Reminder", "RepeatType"), Sound = "", EarlierTime = "0",
+                SnoozeReminderTime = at, Launch = ""
+            });
+            NoteModel locked = NewLockedNote(board.ID, "Diary", "dear diary", "rich diary");
+            string file = TempFile(".sondb");
+            BackupControler.Export2DB(new List<Guid> { board.ID }, true, file);
+
+            // ImportMemo on another machine with the same password.
+            TestDb.Fresh();
+            new UserServer().SetPassword("pw");
+            BackupControler.Import2DB(file);
+            ReminderList.Init();
+
+            Assert.Equal(at, ReminderList.List.Single(r => r.NoteID == note.ID).ReminderTime);
+            Assert.Equal("dear diary", new NoteServer().GetEntity(locked.ID).Content);
+            Assert.Equal("rich diary", new NoteServer().GetEntity(locked.ID).Rtf);
+            Assert.NotEqual("dear diary", SQLiteHelper.ExecuteScalar("SELECT Content FROM Note WHERE Id = '" + locked.ID + "'").ToString());
+        }
+
+        [Fact]
+        public void PrintReadsTheChosenNotesById()
+        {
+            TestDb.Fresh();
+            new UserServer().SetPassword("pw");
+            MemoboardModel board = NewBoard("Work");
+            NoteModel plain = TestDb.NewNote(board.ID, "Plan", "", "");
+            plain.Rtf = "cmljaA==";
+            new NoteServer().Insert(plain);
+            NoteModel locked = NewLockedNote(board.ID, "Diary", "dear diary", "cmljaA==");
+            new NoteServer().Insert(TestDb.NewNote(NewBoard("Other").ID, "Elsewhere", "", ""));
+
+            // "Print notes" in the Tools menu: the current board's note IDs, batch mode.
+            List<Guid> noteIds = new NoteServer().GMemoboardModelNotes(board.ID).Select(n => n.ID).ToList();
+            List<NoteModel> printed = new NoteServer().GetEntityList(noteIds);
+            Assert.Equal(new[] { "Diary", "Plan" }, printed.Select(n => n.Title).OrderBy(t => t));
+            Assert.All(printed, n => Assert.Equal("cmljaA==", n.Rtf));
+            Assert.All(printed, n => Assert.Equal(1, n.NoteType.Index));
+            // "Print this note": NoteId alone.
+            Assert.Equal("cmljaA==", new NoteServer().GetEntity(locked.ID).Rtf);
+        }
+    }
+}
