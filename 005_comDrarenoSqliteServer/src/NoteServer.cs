@@ -452,10 +452,10 @@ namespace com.Drareno.SqliteServer
                 }
                 else if (type == SortType.CreateTime || type == SortType.ModifyTime || type == SortType.Title || type == SortType.Color)
                 {
-                    sql += " AND PId = '" + Pid.ToString() + "' ORDER BY " + type.ToString();
+                    sql += " AND PId = @PId ORDER BY " + type.ToString();
                 }
 
-                DataTable dt = SQLiteHelper.ExecuteDataset(sql).Tables[0];
+                DataTable dt = SQLiteHelper.ExecuteDataset(SQLiteHelper.GetConnectionStr(), CommandType.Text, sql, new SQLiteParameter[] { new SQLiteParameter("@PId", Pid.ToString()) }).Tables[0];
                 List<NoteModel> reList = new List<NoteModel>();
                 if (dt != null && dt.Rows.Count > 0)
                 {
