@@ -1226,9 +1226,8 @@ public sealed class HotkeyManager
         {
             return HotKeyRegistration.ModifierKeys.Shift;
         }
-        // Only Keys.Alt counts here, not Menu/LMenu/RMenu, so an Alt key read as Menu is treated
-        // as a normal key.
-        if (hotkeys == System.Windows.Forms.Keys.Alt)
+        // An Alt key read from a WPF key comes as LMenu or RMenu, so those count as Alt too.
+        if (hotkeys == System.Windows.Forms.Keys.Alt || hotkeys == System.Windows.Forms.Keys.Menu || hotkeys == System.Windows.Forms.Keys.LMenu || hotkeys == System.Windows.Forms.Keys.RMenu)
         {
             return HotKeyRegistration.ModifierKeys.Alt;
         }
@@ -1260,7 +1259,7 @@ public sealed class HotkeyManager
         {
             return true;
         }
-        if (hotkeys == System.Windows.Forms.Keys.Alt)
+        if (hotkeys == System.Windows.Forms.Keys.Alt || hotkeys == System.Windows.Forms.Keys.Menu || hotkeys == System.Windows.Forms.Keys.LMenu || hotkeys == System.Windows.Forms.Keys.RMenu)
         {
             return true;
         }
