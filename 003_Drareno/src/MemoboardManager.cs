@@ -166,7 +166,7 @@ public sealed class MemoboardManager : IDisposable
     public Position ComputeNextPosition(MemoPosition oldPosition)
     {
         setMemoPosition(oldPosition);
-        Position memoline = oldPosition.Position;
+        Position memoline = new Position(note_width, note_height);
         //for the first time
         if (currentPosition == null)
         {
