@@ -19,7 +19,7 @@ namespace Drareno.Tests
             {
                 ID = Guid.NewGuid(), NoteID = note.ID, ReminderTime = at, IsRepeat = true, RepeatTime = "5|minutes",
                 RepeatType = PicklistServer.GPicklistModel(1, "Reminder", "RepeatType"), Sound = "", EarlierTime = "0",
-                SnoozeReminderTime = at, Launch = ""
+                SnoozeReminderTime = DateTime.SpecifyKind(at, DateTimeKind.Local), Launch = ""
             };
             ReminderServer server = new ReminderServer();
             Assert.Equal(1, server.SaveDatatoDb(reminder));
@@ -27,6 +27,7 @@ namespace Drareno.Tests
 
             ReminderModel read = server.GReminderModel(note.ID);
             Assert.Equal(at, read.ReminderTime);
+            Assert.Equal(at, read.SnoozeReminderTime);
             Assert.Equal("5|minutes", read.RepeatTime);
             Assert.Equal(1, read.RepeatType.Index);
             Assert.True(new NoteServer().GetEntity(note.ID).HasReminder);
