@@ -50,6 +50,8 @@ public sealed class MemoboardManager : IDisposable
         dispatcherTimer.Interval = new TimeSpan(0, 0, 0, 0, 10);
         dispatcherTimer.Tick += new EventHandler(Shake);
         dispatcherTimer.IsEnabled = false;
+        //导入、导出在记事本打开前也要用到它
+        memoboardWindow = new Memoboards(PicklistServer.GetSpecialMemoID(com.Drareno.Model.SpecialMemoType.New));
     }
 
     /// <summary>

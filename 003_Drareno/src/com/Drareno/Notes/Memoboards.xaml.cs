@@ -36,7 +36,6 @@ namespace com.Drareno.Notes
         private NoteControl selectedNoteControl;
         private MemoPosition arrangePosition;
         private bool isLoadingBoards;
-        private Guid firstMemoboardId;
 
         public Memoboards(Guid id)
         {
@@ -48,7 +47,8 @@ namespace com.Drareno.Notes
                 control.Content = libLan.I18N(control, "memoboards.", string.Empty);
             }
             LoadSearchHistory();
-            firstMemoboardId = id;
+            currentMemoboard = FindMemoboard(id);
+            BoardNameBox.Text = currentMemoboard.Caption;
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace com.Drareno.Notes
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            setFocusNote(firstMemoboardId);
+            RefreshAll();
         }
 
         private static MemoPosition NewMemoPosition()
@@ -70,10 +70,7 @@ namespace com.Drareno.Notes
             return new MemoboardModel(id, id, libLan.I18N("memoboards." + type.ToString()), NewMemoPosition(), false, DateTime.Now, DateTime.Now);
         }
 
-        /// <summary>
-        /// 显示便签板（便签板或特殊便签板的ID）
-        /// </summary>
-        public void setFocusNote(Guid id)
+        private static MemoboardModel FindMemoboard(Guid id)
         {
             MemoboardModel memoboard = new MemoboardServer().GetEntity(id);
             foreach (SpecialMemoType type in Enum.GetValues(typeof(SpecialMemoType)))
@@ -83,6 +80,15 @@ namespace com.Drareno.Notes
                     memoboard = SpecialMemoboard(type);
                 }
             }
+            return memoboard;
+        }
+
+        /// <summary>
+        /// 显示便签板（便签板或特殊便签板的ID）
+        /// </summary>
+        public void setFocusNote(Guid id)
+        {
+            MemoboardModel memoboard = FindMemoboard(id);
             if (memoboard == null)
             {
                 return;
