@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using Com.Drareno.Google.GDrive;
 using com.Drareno.Model;
 using com.Drareno.SqliteServer;
 using com.Drareno.Utility;
@@ -135,6 +136,53 @@ namespace Drareno.Tests
             Assert.All(printed, n => Assert.Equal(1, n.NoteType.Index));
             // "Print this note": NoteId alone.
             Assert.Equal("cmljaA==", new NoteServer().GetEntity(locked.ID).Rtf);
+        }
+        [Fact]
+        public void SyncWithDriveBringsBothSidesChangesTogether()
+        {
+            TestDb.Fresh();
+            Guid desktop = PicklistServer.GetSpecialMemoID(SpecialMemoType.Desktop);
+            NoteModel first = TestDb.NewNote(desktop, "First", "", "");
+            new NoteServer().Insert(first);
+
+            // First sync: no backup on Drive, so everything is exported and uploaded.
+            GDriveOp.LoginDrive("sync@example.com", false);
+            BackupControler.ExportAll2DB(false, AppFilePath.GetTempDbFile());
+            string fileId = GDriveOp.insertFile(GDriveOp.DriveService, AppFilePath.tempDBName, string.Empty, string.Empty, AppFilePath.sqliteMime, AppFilePath.GetTempDbFile()).Id;
+            new LogServer().ClearLog();
+
+            // Another machine adds a note to the backup; this one adds a note locally.
+            string other = TempFile(".ens");
+            Download(fileId, other);
+            NoteModel remote = TestDb.NewNote(desktop, "From elsewhere", "", "");
+            new NoteServer().Insert(other, remote);
+            GDriveOp.updateFile(GDriveOp.DriveService, fileId, AppFilePath.tempDBName, string.Empty, AppFilePath.sqliteMime, other, true);
+            NoteModel local = TestDb.NewNote(desktop, "Here", "", "");
+            new NoteServer().Insert(local);
+
+            // Second sync: the backup is found, downloaded, merged and uploaded as a new revision.
+            File.Delete(AppFilePath.GetTempDbFile());
+            Download(fileId, AppFilePath.GetTempDbFile());
+            BackupControler.Sync(AppFilePath.GetTempDbFile());
+            GDriveOp.updateFile(GDriveOp.DriveService, fileId, AppFilePath.tempDBName, string.Empty, AppFilePath.sqliteMime, AppFilePath.GetTempDbFile(), true);
+
+            Guid[] all = new[] { first.ID, remote.ID, local.ID }.OrderBy(g => g).ToArray();
+            Assert.Equal(all, new NoteServer().GetAllDataList(string.Empty).Select(n => n.ID).OrderBy(g => g));
+            string back = TempFile(".ens");
+            Download(fileId, back);
+            Assert.Equal(all, new NoteServer().GetAllDataList(back).Select(n => n.ID).OrderBy(g => g));
+        }
+
+        // As GoogleSync finds the backup by its title among the Drive files and writes it to a file.
+        private static void Download(string fileId, string path)
+        {
+            Google.Apis.Drive.v2.Data.File file = GDriveOp.RetrieveAllFiles(GDriveOp.DriveService).Single(f => f.Id == fileId);
+            Assert.Equal(AppFilePath.tempDBName, file.Title);
+            using (Stream fs = GDriveOp.DownloadFile(GDriveOp.DriveService.Authenticator, file))
+            using (FileStream wfs = new FileStream(path, FileMode.Create))
+            {
+                fs.CopyTo(wfs);
+            }
         }
     }
 }
