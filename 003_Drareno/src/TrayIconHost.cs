@@ -59,7 +59,7 @@ public sealed class TrayIconHost
             trayIcon.LeftClickCommand = new LeftClickCommand(new LeftClickCommand.LeftClick(LeftClick));
 
             trayIcon.ToolTipText = "Sonote";
-            trayIcon.ForceCreate();
+            trayIcon.ForceCreate(false);
         }
     }
 
