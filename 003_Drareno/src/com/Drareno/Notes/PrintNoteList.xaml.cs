@@ -27,7 +27,7 @@ namespace com.Drareno.Notes
 		/// </summary>
         public System.Windows.Size PaperSize = new System.Windows.Size(21, 29.7);
 
-        public string HeaderText = "Microsoft Office Document Image Writer";
+        public string HeaderText = "21*29.7";
 
 		/// <summary>
 		/// 打印内容外距设置。
@@ -113,10 +113,10 @@ namespace com.Drareno.Notes
 			tempDoc.Blocks.Clear();
 			NoteServer noteServer = new NoteServer();
 
-			// Batch mode reads every id in NoteIds; otherwise only NoteId is read.
+			// Batch mode reads every note id in NoteIds; otherwise only NoteId is read.
 			if (IsBatchMode)
 			{
-				List<NoteModel> reslut = noteServer.GetNotesModelDetail(NoteIds, true);
+				List<NoteModel> reslut = noteServer.GetEntityList(NoteIds);
 				FlowDocument Doc = new FlowDocument();
 				foreach (NoteModel nm in reslut)
 				{
