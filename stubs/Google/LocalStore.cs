@@ -134,17 +134,24 @@ namespace Google.Apis
             while (true)
             {
                 HttpListenerContext context = listener.GetContext();
-                string[] parts = context.Request.Url.AbsolutePath.Trim('/').Split('/');
-                byte[] content = null;
-                if (!IsAuthorized(context.Request.Headers["Authorization"]))
-                    context.Response.StatusCode = 401;
-                else if (parts.Length == 3 && parts[0] == "drive")
-                    content = Drive.v2.FilesResource.ReadContent(parts[1], parts[2]);
-                if (content != null)
-                    context.Response.OutputStream.Write(content, 0, content.Length);
-                else if (context.Response.StatusCode != 401)
-                    context.Response.StatusCode = 404;
-                context.Response.Close();
+                try
+                {
+                    string[] parts = context.Request.Url.AbsolutePath.Trim('/').Split('/');
+                    byte[] content = null;
+                    if (!IsAuthorized(context.Request.Headers["Authorization"]))
+                        context.Response.StatusCode = 401;
+                    else if (parts.Length == 3 && parts[0] == "drive")
+                        content = Drive.v2.FilesResource.ReadContent(parts[1], parts[2]);
+                    if (content != null)
+                        context.Response.OutputStream.Write(content, 0, content.Length);
+                    else if (context.Response.StatusCode != 401)
+                        context.Response.StatusCode = 404;
+                    context.Response.Close();
+                }
+                catch (HttpListenerException)
+                {
+                    // The client went away mid-reply; serve the next request.
+                }
             }
         }
     }
