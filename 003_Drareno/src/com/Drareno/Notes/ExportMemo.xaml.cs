@@ -111,7 +111,7 @@ namespace com.Drareno.Notes
             image.Height = 16;
             image.Width = 16;
 
-            image.Source = new BitmapImage(new Uri("..//Resources/Icons/memoboard.png", UriKind.Relative));
+            image.Source = new BitmapImage(new Uri("..//Resource/Icons/memoboard.png", UriKind.Relative));
 
             //设置图片间距
             image.Margin = new Thickness(0, 0, 3, 0);
@@ -178,7 +178,7 @@ namespace com.Drareno.Notes
                 image.Height = 16;
                 image.Width = 16;
 
-                image.Source = new BitmapImage(new Uri("..//Resources/Icons/memoboard.png", UriKind.Relative));
+                image.Source = new BitmapImage(new Uri("..//Resource/Icons/memoboard.png", UriKind.Relative));
 
                 //设置图片间距
                 image.Margin = new Thickness(0, 0, 3, 0);
@@ -232,7 +232,7 @@ namespace com.Drareno.Notes
             image.Height = 16;
             image.Width = 16;
 
-            image.Source = new BitmapImage(new Uri("..//Resources/Icons/daily.png", UriKind.Relative));
+            image.Source = new BitmapImage(new Uri("..//Resource/Icons/daily.png", UriKind.Relative));
 
             //设置图片间距
             image.Margin = new Thickness(0, 0, 3, 0);
