@@ -38,13 +38,13 @@ namespace com.Drareno.Notes.MemoMenu
         }
 
         /// <summary>
-        /// Prints every note of the memoboard's current board; from the tray, where no memoboard
-        /// has been opened, the desktop notes.
+        /// Prints every note of the memoboard's current board; while the memoboard is not open
+        /// (from the tray), the desktop notes.
         /// </summary>
         private void Print_MouseUp(object sender, MouseButtonEventArgs e)
         {
             Guid boardId = PicklistServer.GetSpecialMemoID(SpecialMemoType.Desktop);
-            if (MemoboardManager.GetInstance().memoboardWindow != null)
+            if (MemoboardManager.GetInstance().memoboardWindow.IsLoaded)
             {
                 boardId = MemoboardManager.GetInstance().memoboardWindow.GetCurrentMemoboard().ID;
             }
