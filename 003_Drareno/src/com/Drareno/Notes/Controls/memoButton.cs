@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace com.Drareno.Notes.Controls
@@ -7,6 +8,17 @@ namespace com.Drareno.Notes.Controls
     /// </summary>
     public class memoButton : Label
     {
+        /// <summary>
+        /// A painted background: MainWin is a transparent window, where unpainted parts take no
+        /// clicks.
+        /// </summary>
+        public memoButton()
+        {
+            Background = SystemColors.ControlBrush;
+            MinWidth = 24;
+            MinHeight = 24;
+        }
+
         public string Title
         {
             get { return Content as string; }
