@@ -72,6 +72,10 @@ namespace com.Drareno.Notes
 			this.PrintSettingButton.ToolTip = this.LANG("_Setting_ToolTip");
 			this.PrintButton.ToolTip = this.LANG("_Print_ToolTip");
 			this.PreviewButton.ToolTip = this.LANG("_PrintView_ToolTip");
+			// The toolbar buttons have no art, so they show their tooltip text.
+			this.PrintSettingButton.Content = this.PrintSettingButton.ToolTip;
+			this.PrintButton.Content = this.PrintButton.ToolTip;
+			this.PreviewButton.Content = this.PreviewButton.ToolTip;
 		}
 
 		#endregion
