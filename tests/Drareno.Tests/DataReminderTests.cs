@@ -19,7 +19,9 @@ namespace Drareno.Tests
             {
                 ID = Guid.NewGuid(), NoteID = note.ID, ReminderTime = at, IsRepeat = true, RepeatTime = "5|minutes",
                 RepeatType = PicklistServer.GPicklistModel(1, "Reminder", "RepeatType"), Sound = "", EarlierTime = "0",
-                SnoozeReminderTime = DateTime.SpecifyKind(at, DateTimeKind.Local), Launch = ""
+                SnoozeReminderTime = DateTime.SpecifyKind(at, DateTimeKind.Local), Launch = "",
+                // The "send the note to the trash when due" action: such a reminder still fires.
+                IsTrash = true
             };
             ReminderServer server = new ReminderServer();
             Assert.Equal(1, server.SaveDatatoDb(reminder));

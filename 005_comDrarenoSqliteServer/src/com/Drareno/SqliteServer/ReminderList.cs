@@ -5,8 +5,7 @@ using com.Drareno.Model;
 namespace com.Drareno.SqliteServer
 {
     /// <summary>
-    /// The pending reminders in memory, one per note: those of notes not in the trash. Lock List
-    /// while using it.
+    /// The pending reminders in memory, one per note. Lock List while using it.
     /// </summary>
     public static class ReminderList
     {
@@ -20,7 +19,7 @@ namespace com.Drareno.SqliteServer
                 List.Clear();
                 if (all != null)
                 {
-                    List.AddRange(all.FindAll(r => !r.IsTrash));
+                    List.AddRange(all);
                 }
             }
         }
@@ -36,7 +35,7 @@ namespace com.Drareno.SqliteServer
             lock (List)
             {
                 List.RemoveAll(r => r.NoteID == noteId);
-                if (model != null && !model.IsTrash)
+                if (model != null)
                 {
                     List.Add(model);
                 }
