@@ -6,7 +6,7 @@ using com.Drareno.Notes.MenuBase;
 namespace com.Drareno.Notes.NoteMenus
 {
     /// <summary>
-    /// 便签操作菜单：透明度、提醒、标签、打印、删除
+    /// 便签操作菜单：透明度、提醒、标签、锁定、打印、删除
     /// </summary>
     public sealed partial class NoteMenu : PopupEx
     {
@@ -17,6 +17,7 @@ namespace com.Drareno.Notes.NoteMenus
             SetI18N(TansparencyItem);
             SetI18N(ReminderItem);
             SetI18N(TagsItem);
+            SetI18N(LockItem);
             SetI18N(PrintItem);
             SetI18N(DeleteItem);
         }
@@ -49,6 +50,18 @@ namespace com.Drareno.Notes.NoteMenus
             if (SharedHolder<NoteControl>.Instance != null)
             {
                 DesktopNotesManager.GetInstance().CenterWindowOnNoteControl(SharedHolder<NoteControl>.Instance, new AssignTags());
+            }
+        }
+
+        /// <summary>
+        /// Locks a desktop note, or asks for the password to unlock a locked one, as its lock button
+        /// does; that button shows only once the note is locked.
+        /// </summary>
+        private void Lock_MouseUp(object sender, MouseButtonEventArgs e)
+        {
+            if (SharedHolder<Note>.Instance != null)
+            {
+                SharedHolder<Note>.Instance.OnLockClicked(null, null);
             }
         }
 
