@@ -335,8 +335,10 @@ public sealed class NoteManager
         canvas.BeginInit();
         NoteServer noteServer = new NoteServer();
         List<NoteModel> models = noteServer.GMemoboardModelNotes(flag, searchType, keyword);
+        MemoboardManager.GetInstance().memoboardWindow.ResetArrange();
         foreach (NoteModel model in models)
         {
+            model.Position = MemoboardManager.GetInstance().memoboardWindow.ArrangePosition(model.Size);
             AddNoteToCanvas(model, canvas, false);
         }
         canvas.EndInit();

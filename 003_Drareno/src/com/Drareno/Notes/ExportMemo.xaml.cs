@@ -169,6 +169,10 @@ namespace com.Drareno.Notes
             // not form a loop.
             foreach (DataRow row in rows)
             {
+                if (true.Equals(row["IsDelete"]))
+                {
+                    continue;
+                }
                 TreeViewItem item = new TreeViewItem();
                 StackPanel child = new StackPanel();
                 child.Orientation = Orientation.Horizontal;

@@ -698,6 +698,10 @@ namespace com.Drareno.Notes
 
             foreach (DataRow folderforRoot in foldersForRoot)
             {
+                if (true.Equals(folderforRoot["IsDelete"]))
+                {
+                    continue;
+                }
                 Guid childFolderIDforRoot = new Guid(folderforRoot["ID"].ToString());
                 string childFolderNameforRoot = folderforRoot["Caption"].ToString();
                 CascadingButton cButton = new CascadingButton();
@@ -706,6 +710,10 @@ namespace com.Drareno.Notes
                 DataRow[] notesForFolders = dt.Select("PID='" + childFolderIDforRoot + "'");
                 foreach (DataRow noteForFolders in notesForFolders)
                 {
+                    if (true.Equals(noteForFolders["IsDelete"]))
+                    {
+                        continue;
+                    }
                     Guid noteIDforFolders = new Guid(noteForFolders["ID"].ToString());
                     string noteNameforFolders = noteForFolders["Caption"].ToString();
                     cButton.AddChild(new NoteRecord(noteIDforFolders, string.Empty, noteNameforFolders, new CommandHandler(NavigateToMemo)));

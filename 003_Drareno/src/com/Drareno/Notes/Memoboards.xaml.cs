@@ -97,6 +97,7 @@ namespace com.Drareno.Notes
             selectedNoteControl = null;
             BoardNameBox.Text = memoboard.Caption;
             RefreshAll();
+            Activate();
         }
 
         public void SetFocus(object sender, RoutedEventArgs e)
@@ -250,13 +251,20 @@ namespace com.Drareno.Notes
         }
 
         /// <summary>
-        /// 还原回收站中选中的便签
+        /// 还原回收站中选中的便签；从桌面删除的便签回到桌面
         /// </summary>
         public void RestoreNote()
         {
             if (selectedNoteControl != null)
             {
                 new NoteServer().UpdateIsTrash(false, selectedNoteControl.NoteInfo.ID);
+                NoteModel note = new NoteServer().GetEntity(selectedNoteControl.NoteInfo.ID);
+                if (note.PID == PicklistServer.GetSpecialMemoID(SpecialMemoType.Trash))
+                {
+                    note.PID = PicklistServer.GetSpecialMemoID(SpecialMemoType.Desktop);
+                    new NoteServer().Update(note);
+                    NoteManager.ShowNoteById(note.ID);
+                }
                 RefreshAll();
             }
         }
