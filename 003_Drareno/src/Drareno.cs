@@ -572,6 +572,8 @@ public sealed class DesktopNotesManager
     public void PositionReminderSetting(ReminderAlert ra, Guid ID)
     {
         ReminderSetting rs = new ReminderSetting(ra, ID);
+        // The alert is Topmost, so the setting window opened from it is too, and shows above it.
+        rs.Topmost = true;
         double ytop = ra.Top + ra.Height / 2 - rs.Height / 2;
         double xleft = ra.Left + ra.Width / 2 - rs.Width / 2;
 
@@ -943,13 +945,7 @@ public sealed class ReminderScheduler
                             }
                             // Refreshes the reminder shown on the note and the memoboard item from
                             // the database, so both match what was just saved or deleted.
-                            Note n = DesktopNotesManager.GetInstance().FindNote(re.NoteID);
-                            if (n != null)
-                                n.SetReminder(new ReminderServer().GReminderModel(re.NoteID));
-
-                            NoteControl nm = MemoboardManager.GetInstance().FindNote(re.NoteID);
-                            if (nm != null)
-                                nm.SetReminderTip(new ReminderServer().GReminderModel(re.NoteID));
+                            ReminderSetting.RefreshNoteMark(re.NoteID);
                         }
                     }
                     // Removes by ID, so every list entry sharing a due reminder's ID goes too.

@@ -121,6 +121,7 @@ namespace com.Drareno.Notes.Reminder
             reminder.IsSnooze = true;
             reminder.SnoozeReminderTime = DateTime.Now.AddMinutes(snooze - Convert.ToDouble(reminder.EarlierTime));
             new ReminderServer().SaveDatatoDb(reminder);
+            ReminderSetting.RefreshNoteMark(reminder.NoteID);
             this.Close();
         }
 

@@ -267,7 +267,8 @@ namespace com.Drareno.Notes.Reminder
             reminder.IsRepeat = RepeatCheck.IsChecked == true;
             reminder.RepeatType = PicklistServer.GPicklistModel(RepeatTypeBox.SelectedIndex + 1, "Reminder", "RepeatType");
             reminder.RepeatTime = GetRepeatTime(RepeatTypeBox.SelectedIndex + 1);
-            reminder.IsShowMessage = ShowMessageCheck.IsChecked == true;
+            // The scheduler plays a sound only through the alert it shows, so a sound shows the message.
+            reminder.IsShowMessage = ShowMessageCheck.IsChecked == true || PlaySoundCheck.IsChecked == true;
             reminder.IsPlaySound = PlaySoundCheck.IsChecked == true;
             reminder.Sound = SoundBox.Text;
             reminder.IsLaunch = LaunchCheck.IsChecked == true;
