@@ -14,10 +14,12 @@ public sealed class AdminShield
     {
         if (!IsAdministrator())
         {
-            Icon shieldIcon = new Icon(SystemIcons.Shield, 12, 12);
-            Bitmap bitmap = Bitmap.FromHicon(shieldIcon.Handle);
             MemoryStream stream = new MemoryStream();
-            bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+            using (Icon shieldIcon = new Icon(SystemIcons.Shield, 12, 12))
+            using (Bitmap bitmap = Bitmap.FromHicon(shieldIcon.Handle))
+            {
+                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+            }
             ImageSourceConverter converter = new ImageSourceConverter();
             image.Margin = new Thickness(0, 0, 5, 0);
             image.Width = 15;

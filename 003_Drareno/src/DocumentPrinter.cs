@@ -90,6 +90,9 @@ public sealed class DocumentPrinter
             DocumentPaginator paginator = ((System.Windows.Documents.IDocumentPaginatorSource)doc).DocumentPaginator;
             paginator = new PaginatorWrapper(paginator, printingArea, folio);
             xpsMan.SaveAsXaml(paginator);
+            xpsDoc.Close();
+            PackageStore.RemovePackage(uri);
+            package.Close();
             return paginator;
         }
 

@@ -300,8 +300,8 @@ public sealed class DesktopNotesManager
             }
             else if (span.TotalHours < 1 && span.TotalMinutes >= 1)
             {
-                // Minutes are rounded up. For example, 14 min 30 s left shows 15.
-                te = string.Format(libLan.I18N("next reminder minute"), span.Minutes + 1);
+                // Both times are cut to the minute, so 12:15 seen at 12:00:30 shows 15.
+                te = string.Format(libLan.I18N("next reminder minute"), span.Minutes);
             }
             else if (span.TotalMinutes < 1)
             {
@@ -926,7 +926,9 @@ public sealed class ReminderScheduler
                             {
                                 Process launchApp = Process.Start(re.Launch);
                             }
-                            catch (Exception ex) { }
+                            // A program that does not start leaves its reminder as it is, so it
+                            // comes again at the next program start.
+                            catch { continue; }
                             // A one-off reminder is deleted and its note marked as having none. A
                             // repeating one gets its next time, leaves snooze and is saved.
                             if (!re.IsRepeat)

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
@@ -49,15 +50,24 @@ internal static class DrawingExtensions
         return null;
     }
 
+    [DllImport("gdi32.dll")]
+    private static extern bool DeleteObject(IntPtr hObject);
+
     public static BitmapSource ToBitmapSource(this System.Drawing.Bitmap bitmap)
     {
+        IntPtr hBitmap = IntPtr.Zero;
         try
         {
-            return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            hBitmap = bitmap.GetHbitmap();
+            return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
         }
         catch
         {
             return null;
+        }
+        finally
+        {
+            DeleteObject(hBitmap);
         }
     }
 
@@ -77,7 +87,7 @@ internal static class DrawingExtensions
     public static T GetTransform<T>(this UIElement element) where T : Transform
     {
         Matrix matrix = element.RenderTransform.Value;
-        if (matrix.IsIdentity)
+        if (matrix.IsIdentity && !(element.RenderTransform is TransformGroup))
         {
             element.RenderTransform = CreateTransformGroup();
         }

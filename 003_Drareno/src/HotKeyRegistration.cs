@@ -119,6 +119,7 @@ public sealed partial class HotKeyRegistration
     {
         //先解除原来的快捷鍵
         UnregisterHotKey(_windowHandle, _hotKeyId);
+        hotKeyTable.Remove(_hotKeyId);
     }
 
     /// <summary>
@@ -137,7 +138,7 @@ public sealed partial class HotKeyRegistration
         _window = window;
         _modifier = (uint)mod;
         _vk = (uint)vk;
-        _hotKeyId = (int)_modifier + (int)_vk * 10;
+        _hotKeyId = (int)_modifier + (int)_vk * 16;
 
         if ((int)mod != 0 && vk != 0)
         {
@@ -159,7 +160,7 @@ public sealed partial class HotKeyRegistration
                 throw new Exception(String.Format(LCHPKeyMap("txtKeymap0003"), ShortCutStr));
             }
         }
-        hotKeyTable.Add(_hotKeyId, this);
+        hotKeyTable[_hotKeyId] = this;
     }
 
     /// <summary>

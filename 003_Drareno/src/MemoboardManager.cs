@@ -221,6 +221,7 @@ public sealed class MemoboardManager : IDisposable
     {
         if (disposing)
         {
+            dispatcherTimer.Stop();
             dispatcherTimer.Tick -= new EventHandler(Shake);
             dispatcherTimer = null;
         }

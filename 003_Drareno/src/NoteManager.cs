@@ -347,7 +347,7 @@ public sealed class NoteManager
     public static System.Windows.Media.Color PickRandomNoteColor()
     {
         Random random = new Random();
-        int index = random.Next(0, 6);
+        int index = random.Next(0, noteColors.Length);
         return (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(noteColors[index]);
     }
 

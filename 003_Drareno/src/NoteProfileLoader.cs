@@ -14,8 +14,10 @@ public sealed class NoteProfileLoader
     {
         XmlDocument document = new XmlDocument();
         document.XmlResolver = null;
-        StreamReader reader = new StreamReader(StringDecoder.DecodeString(-1921282865), Encoding.UTF8);
-        document.Load(reader);
+        using (StreamReader reader = new StreamReader(StringDecoder.DecodeString(-1921282865), Encoding.UTF8))
+        {
+            document.Load(reader);
+        }
         XmlNodeList nodes = document.SelectNodes(StringDecoder.DecodeString(-1921282845));
         List<NoteProfile> profiles = new List<NoteProfile>();
         foreach (XmlNode node in nodes)
@@ -41,8 +43,10 @@ public sealed class NoteProfileLoader
     {
         XmlDocument document = new XmlDocument();
         document.XmlResolver = null;
-        StreamReader reader = new StreamReader(StringDecoder.DecodeString(-1921282865), Encoding.UTF8);
-        document.Load(reader);
+        using (StreamReader reader = new StreamReader(StringDecoder.DecodeString(-1921282865), Encoding.UTF8))
+        {
+            document.Load(reader);
+        }
         XmlNode node = document.SelectSingleNode(StringDecoder.DecodeString(-1921283063) + name + StringDecoder.DecodeString(-1921283032));
         if (node == null)
         {

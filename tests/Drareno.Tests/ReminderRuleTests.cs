@@ -133,7 +133,7 @@ namespace Drareno.Tests
             {
                 Assert.Equal(string.Format(libLan.I18N("today reminder hour"), now.AddHours(1).ToShortTimeString()), manager.FormatReminderTime(now.AddHours(1)));
             }
-            Assert.Equal(string.Format(libLan.I18N("next reminder minute"), 11), manager.FormatReminderTime(now.AddMinutes(10)));
+            Assert.Equal(string.Format(libLan.I18N("next reminder minute"), 10), manager.FormatReminderTime(now.AddMinutes(10)));
             Assert.Equal(libLan.I18N("next reminder in 1 minutes"), manager.FormatReminderTime(now));
         }
 

@@ -807,7 +807,7 @@ namespace com.Drareno.Notes
         {
             try
             {
-                System.Diagnostics.Process.Start("/n,/e," + TrayIconHost.GetInstance().GetAboutLabel());
+                System.Diagnostics.Process.Start("explorer.exe", "/n,/e," + TrayIconHost.GetInstance().GetAboutLabel());
             }
             catch (Exception ex)
             {
@@ -1065,6 +1065,7 @@ namespace com.Drareno.Notes
             {
                 while (Memory_flag)
                 {
+                    currentProcess.Refresh();
                     // The working set is trimmed whenever it exceeds 80 MB, checked every 5 s.
                     if (currentProcess.WorkingSet64 / 1024 / 1024 > 80)
                     {

@@ -214,26 +214,26 @@ namespace com.Drareno.Notes
             {
                 if (border == fWestPanel)
                 {
-                    this.Left += position.X - mouseDown.X;
                     this.Width -= position.X - mouseDown.X;
+                    this.Left += position.X - mouseDown.X;
                 }
                 else if (border == fNorthWestPanel)
                 {
-                    this.Left += position.X - mouseDown.X;
                     this.Width -= position.X - mouseDown.X;
-                    this.Top += position.Y - mouseDown.Y;
+                    this.Left += position.X - mouseDown.X;
                     this.Height -= position.Y - mouseDown.Y;
+                    this.Top += position.Y - mouseDown.Y;
                 }
                 else if (border == fNorthPanel)
                 {
-                    this.Top += position.Y - mouseDown.Y;
                     this.Height -= position.Y - mouseDown.Y;
+                    this.Top += position.Y - mouseDown.Y;
                 }
                 else if (border == fNorthEastPanel)
                 {
                     this.Width = position.X + mouseDown.X;
-                    this.Top += position.Y - mouseDown.Y;
                     this.Height -= position.Y - mouseDown.Y;
+                    this.Top += position.Y - mouseDown.Y;
                 }
                 else if (border == fEastPanel)
                 {
@@ -250,8 +250,8 @@ namespace com.Drareno.Notes
                 }
                 else if (border == fSouthWestPanel)
                 {
-                    this.Left += position.X - mouseDown.X;
                     this.Width -= position.X - mouseDown.X;
+                    this.Left += position.X - mouseDown.X;
                     this.Height = position.Y + mouseDown.Y;
                 }
             }
@@ -833,6 +833,10 @@ namespace com.Drareno.Notes
             }
             else
             {
+                if (SyncNoteFromView().IsLock)
+                {
+                    return;
+                }
                 SyncNoteFromView().IsMini = false;
                 ExpandedPanel.Visibility = Visibility.Visible;
                 MiniPanel.Visibility = Visibility.Visible;
@@ -1106,6 +1110,9 @@ namespace com.Drareno.Notes
 
                 timerNotesHover.Tick -= new System.EventHandler(this.timerNotesHover_Tick);
                 timerConfigHover.Tick -= new System.EventHandler(this.timerConfigHover_Tick);
+                timerNotesHover.Stop();
+                timerConfigHover.Stop();
+                timerCleanMemory.Stop();
                 StopMemoryCleanup();
             }
 

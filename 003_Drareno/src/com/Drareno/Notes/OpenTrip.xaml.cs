@@ -75,6 +75,7 @@ namespace com.Drareno.Notes
 		{
 			// Runs on every close path, including the title-bar close, not just the close button.
 			SaveRemindSetting();
+			slideTimer.Stop();
 		}
 
 		public void Dispose()

@@ -76,9 +76,9 @@ namespace com.Drareno.Notes
 
         void SaveBtn_Click(object sender, RoutedEventArgs e)
         {
-            // The dialog closes with a result only when all six boxes hold non-blank text.
+            // The dialog closes with a result only when all six boxes hold numbers.
             // Otherwise it stays open and shows no message.
-            if (!string.IsNullOrEmpty(customWidthBox.Text.Trim())&&!string.IsNullOrEmpty(customHeightBox.Text.Trim())&&!string.IsNullOrEmpty(marginLeftBox.Text.Trim())&&!string.IsNullOrEmpty(marginTopBox.Text.Trim())&&!string.IsNullOrEmpty(marginRightBox.Text.Trim())&&!string.IsNullOrEmpty(marginBottomBox.Text.Trim()))
+            if (double.TryParse(customWidthBox.Text.Trim(), out _)&&double.TryParse(customHeightBox.Text.Trim(), out _)&&double.TryParse(marginLeftBox.Text.Trim(), out _)&&double.TryParse(marginTopBox.Text.Trim(), out _)&&double.TryParse(marginRightBox.Text.Trim(), out _)&&double.TryParse(marginBottomBox.Text.Trim(), out _))
             {
                 // HeaderText keeps the selected tag, a "W*H" string or "Custom". Loaded matches it
                 // against the item tags to restore the selection.

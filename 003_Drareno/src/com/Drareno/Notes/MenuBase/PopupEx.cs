@@ -99,7 +99,6 @@ namespace com.Drareno.Notes.MenuBase
         /// </summary>
         private void CloseAllParentPop(PopupEx popex)
         {
-            popex.IsOpen = false;
             if (popex.parentMenu != null)
             {
                 CloseAllParentPop(popex.parentMenu);
@@ -108,17 +107,18 @@ namespace com.Drareno.Notes.MenuBase
             {
                 popex.parentMainMenu.CloseMenu();
             }
+            popex.IsOpen = false;
         }
         #endregion
 
         #region  递归关闭所有子菜单
         private void CloseAllSubPop(PopupEx popex)
         {
-            popex.IsOpen = false;
             if (popex.subMenu != null)
             {
                 CloseAllSubPop(popex.subMenu);
             }
+            popex.IsOpen = false;
         }
         #endregion
         public void Dispose()

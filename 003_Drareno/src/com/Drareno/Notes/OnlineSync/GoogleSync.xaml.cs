@@ -177,13 +177,14 @@ namespace com.Drareno.Notes.OnlineSync
                             File.Delete(AppFilePath.GetTempDbFile());
                         }
 
-                        Stream fs = GDriveOp.DownloadFile(GDriveOp.DriveService.Authenticator, myFile);
                         // The downloaded stream is written to the temp file that is later merged
                         // by BackupControler.Sync.
-                        FileStream wfs = new FileStream(AppFilePath.GetTempDbFile(), FileMode.Create);
-                        StreamCopy(fs, wfs);
-                        wfs.Flush();
-                        wfs.Close();
+                        using (Stream fs = GDriveOp.DownloadFile(GDriveOp.DriveService.Authenticator, myFile))
+                        using (FileStream wfs = new FileStream(AppFilePath.GetTempDbFile(), FileMode.Create))
+                        {
+                            StreamCopy(fs, wfs);
+                            wfs.Flush();
+                        }
                         ShowInfo(I18N("web.SynchroWindow.Refresh.OK"));
                     }
                     else
