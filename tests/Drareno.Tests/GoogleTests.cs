@@ -1,8 +1,13 @@
 using System.IO;
 using System.Linq;
+using System.Net;
 using Com.Drareno.Google.GDrive;
 using Com.Drareno.Google.GTask;
 using com.Drareno.SqliteServer;
+using DotNetOpenAuth.OAuth2;
+using Google.Apis.Authentication.OAuth2;
+using Google.Apis.Authentication.OAuth2.DotNetOpenAuth;
+using Google.Apis.Drive.v2;
 using Google.Apis.Tasks.v1.Data;
 using Xunit;
 
@@ -29,21 +34,21 @@ namespace Drareno.Tests
         }
 
         [Fact]
-        public void TaskUpdate_CompletesTheTask_AndClearRemovesOnlyCompletedTasks()
+        public void TaskUpdate_KeepsTheTaskOpen_AndClearRemovesOnlyCompletedTasks()
         {
             GTaskOp.LoginTask("tasks@example.com", false);
             var svc = GTaskOp.TasksService;
             string list = TaskListOp.Insert(svc, "Notes");
             TaskOp.Insert(svc, list, new Task { Title = "a", Status = "needsAction" });
-            TaskOp.Insert(svc, list, new Task { Title = "b", Status = "needsAction" });
+            TaskOp.Insert(svc, list, new Task { Title = "b", Status = "completed" });
             string aId = TaskOp.List(list, svc).Single(t => t.Title == "a").Id;
 
             TaskOp.Update(svc, list, aId, new Task { Title = "a2", Notes = "n", Status = "needsAction" });
             Task a = TaskOp.Get(svc, list, aId);
-            Assert.Equal(new[] { "a2", "n", "completed" }, new[] { a.Title, a.Notes, a.Status });
+            Assert.Equal(new[] { "a2", "n", "needsAction" }, new[] { a.Title, a.Notes, a.Status });
 
             TaskOp.Clear(svc, list);
-            Assert.Equal(new[] { "b" }, TaskOp.List(list, svc).Select(t => t.Title));
+            Assert.Equal(new[] { "a2" }, TaskOp.List(list, svc).Select(t => t.Title));
         }
 
         [Fact]
@@ -67,15 +72,27 @@ namespace Drareno.Tests
         }
 
         [Fact]
-        public void SavedToken_IsReusedOnTheNextLogin()
+        public void SavedToken_IsReusedOnTheNextLoginOfTheSameService()
         {
+            GTaskOp.LoginTask("saved@example.com", true);
+            TaskListOp.List(GTaskOp.TasksService);
             GDriveOp.LoginDrive("saved@example.com", true);
             GDriveOp.RetrieveAllFiles(GDriveOp.DriveService);
-            string token = new UserTokenServer().GetEntity("saved@example.com").Token;
+            string token = new UserTokenServer().GetEntity("saved@example.com", "GDrive").Token;
+            Assert.NotEqual(new UserTokenServer().GetEntity("saved@example.com", "GTask").Token, token);
 
             GDriveOp.LoginDrive("saved@example.com", true);
             GDriveOp.RetrieveAllFiles(GDriveOp.DriveService);
-            Assert.Equal(token, new UserTokenServer().GetEntity("saved@example.com").Token);
+            Assert.Equal(token, new UserTokenServer().GetEntity("saved@example.com", "GDrive").Token);
+        }
+
+        [Fact]
+        public void DriveListing_ThatIsRefused_Throws()
+        {
+            // The server no longer takes the access token, as after it expired.
+            var svc = new DriveService(new OAuth2Authenticator<NativeApplicationClient>(
+                new NativeApplicationClient(GoogleAuthenticationServer.Description), c => new AuthorizationState { AccessToken = "expired" }));
+            Assert.Throws<WebException>(() => GDriveOp.RetrieveAllFiles(svc));
         }
 
         private static string Read(Stream s)

@@ -49,7 +49,7 @@ namespace Com.Drareno.Google.GDrive
             string pass = new UserTokenServer().GetDESPassword();
             // If there is a cached refresh token available, use it.
             IAuthorizationState state = null;
-            var entity = new UserTokenServer().GetEntity(_userName);
+            var entity = new UserTokenServer().GetEntity(_userName, "GDrive");
             if (entity!=null && !string.IsNullOrEmpty(entity.Token)) {
                 state = AuthorizationMgr.GetCachedRefreshToken(entity.Token,pass);      
                 if (state != null) {
@@ -273,10 +273,9 @@ namespace Com.Drareno.Google.GDrive
                     var files = request.Fetch();
                     result.AddRange(files.Items);
                     request.PageToken = files.NextPageToken;
-                } catch (Exception) {
-                    // Any failed page ends the loop. The files gathered so far are returned and
-                    // the error is not raised.
-                    request.PageToken = null;
+                } catch (Exception e) {
+                    // A failed page is raised, so no partial list passes for the whole one.
+                    throw e;
                 }
             } while (!String.IsNullOrEmpty(request.PageToken));
             return result;

@@ -45,7 +45,7 @@ namespace Com.Drareno.Google.GTask {
             string pass = new UserTokenServer().GetDESPassword();
             // If there is a cached refresh token available, use it.
             IAuthorizationState state = null;
-            var entity = new UserTokenServer().GetEntity(_userName);
+            var entity = new UserTokenServer().GetEntity(_userName, "GTask");
             if (entity != null && !string.IsNullOrEmpty(entity.Token)) {
                 state = AuthorizationMgr.GetCachedRefreshToken(entity.Token,pass);        
                 if (state != null) {

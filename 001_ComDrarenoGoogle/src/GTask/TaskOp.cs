@@ -34,9 +34,6 @@ namespace Com.Drareno.Google.GTask
             t.Notes = task.Notes;
             t.Due = task.Due;
             t.ETag = task.ETag;
-            // The status is always set to completed, whatever task holds, so this call also
-            // completes the task.
-            t.Status = "completed";
             service.Tasks.Update(t, taskList, t.Id).Fetch();
         }
 

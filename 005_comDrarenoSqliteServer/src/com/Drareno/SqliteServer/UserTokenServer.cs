@@ -16,12 +16,12 @@ namespace com.Drareno.SqliteServer
             return new UserServer().GetDESPassword();
         }
 
-        /// <summary>The latest token saved for the user name, or null.</summary>
-        public UserModelTokenModel GetEntity(string userName)
+        /// <summary>The latest token saved for the user name and kind, or null.</summary>
+        public UserModelTokenModel GetEntity(string userName, string kind)
         {
-            SQLiteParameter[] para = { new SQLiteParameter("@UserName", userName) };
+            SQLiteParameter[] para = { new SQLiteParameter("@UserName", userName), new SQLiteParameter("@Kind", kind) };
             DataTable dt = SQLiteHelper.ExecuteDataset(SQLiteHelper.GetConnectionStr(), CommandType.Text,
-                "SELECT ID, UserName, Token, Kind FROM UserToken WHERE UserName = @UserName ORDER BY ID DESC", para).Tables[0];
+                "SELECT ID, UserName, Token, Kind FROM UserToken WHERE UserName = @UserName AND Kind = @Kind ORDER BY ID DESC", para).Tables[0];
             if (dt.Rows.Count == 0)
             {
                 return null;
