@@ -240,8 +240,8 @@ namespace com.Drareno.SqliteServer
             }
             catch (Exception ex)
             {
-                // This path is reached only when the commit itself or code outside doDelete
-                // throws, because doDelete catches its own errors and returns 0.
+                // A failed statement in doDelete, the commit itself or code outside doDelete lands
+                // here, so nothing of the tree is deleted.
                 tran.Rollback();
                 conn.Close();
 
@@ -257,10 +257,8 @@ namespace com.Drareno.SqliteServer
         /// </summary>
         public int Delete(List<Guid> IDs, string filePath)
         {
-            // The tree used to find children is read from the default database while the
-            // transaction opens on filePath. The two are the same source only when filePath is
-            // empty.
-            DataTable dtMemoboard = this.GetAllData();
+            // The tree used to find children is read from the same file the transaction opens on.
+            DataTable dtMemoboard = this.GetAllData(filePath);
 
             SQLiteConnection conn = new SQLiteConnection(SQLiteHelper.GetConnectionStr(filePath));
             conn.Open();
@@ -341,15 +339,13 @@ namespace com.Drareno.SqliteServer
                                                 strSql,
                                                 sqlParams);
                 // Returns 1 once every statement has run, whatever their row counts were. On an
-                // exception it logs and returns 0 without rethrowing, so the caller still commits
-                // the statements that ran before the failure.
+                // exception it logs and rethrows, so the caller rolls the whole tree back.
                 return 1;
             }
             catch (Exception ex)
             {
-                // This is caught here, so the caller sees only the 0 result, never the exception.
                 TxtLog.AsynLog(LogSeverity.ERROR, "MemoboardServer_DoDelete:" + ex.Message);
-                return 0;
+                throw;
             }
         }
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using com.Drareno.Model;
 using com.Drareno.SqliteServer;
@@ -38,6 +40,45 @@ namespace Drareno.Tests
             Assert.True(notes.GetEntity(onBoard.ID).IsTrash);
             Assert.True(notes.GetEntity(onChild.ID).IsTrash);
             Assert.Equal(board.ID.ToString(), new LogServer().GetEntity(LogType.MemoboardDelete).Value);
+        }
+
+        /// <summary>Stores the board and a child board holding one note; returns that note.</summary>
+        private static NoteModel WithChildNote(MemoboardModel board)
+        {
+            MemoboardModel child = Board(board.ID, "Meetings");
+            new MemoboardServer().Insert(board);
+            new MemoboardServer().Insert(child);
+            NoteModel onChild = TestDb.NewNote(child.ID, "b", "", "");
+            new NoteServer().Insert(onChild);
+            return onChild;
+        }
+
+        [Fact]
+        public void FailedDeleteLeavesTheWholeTreeInPlace()
+        {
+            TestDb.Fresh();
+            MemoboardModel board = Board(PicklistServer.GetSpecialMemoID(SpecialMemoType.Folder), "Work");
+            NoteModel onChild = WithChildNote(board);
+            new MemoboardServer().Insert(Board(board.ID, "Broken"));
+            // A child whose ID is no GUID fails the delete after the first child was handled.
+            SQLiteHelper.ExecuteNonQuery("UPDATE sys_Memoboard SET ID = 'bad id' WHERE Caption = 'Broken'");
+
+            Assert.Equal(0, new MemoboardServer().Delete(board));
+            Assert.False(new NoteServer().GetEntity(onChild.ID).IsTrash);
+        }
+
+        [Fact]
+        public void DeleteInAnotherFileReachesTheChildrenThere()
+        {
+            TestDb.Fresh();
+            MemoboardModel board = Board(PicklistServer.GetSpecialMemoID(SpecialMemoType.TopLevel), "Work");
+            NoteModel onChild = WithChildNote(board);
+            string copy = Path.Combine(TestEnvironment.Root, Guid.NewGuid().ToString("N") + ".ens");
+            BackupControler.ExportAll2DB(true, copy);
+            TestDb.Fresh();
+
+            new MemoboardServer().Delete(new List<Guid> { board.ID }, copy);
+            Assert.True(new NoteServer().GetAllDataList(copy).Single(n => n.ID == onChild.ID).IsTrash);
         }
     }
 }
