@@ -400,9 +400,9 @@ namespace com.Drareno.SqliteServer
                 }
                 catch (Exception ex)
                 {
-                    trantran.Rollback();
+                    if (trantran.Connection != null) trantran.Rollback();
                     tranconn.Close();
-                    sqlTran.Commit();
+                    if (sqlTran.Connection != null) sqlTran.Commit();
                     conn.Close();
                     //记录到日志当中去
                     TxtLog.AsynLog(LogSeverity.Error, "BackupControler.Sync" + ex.Message);

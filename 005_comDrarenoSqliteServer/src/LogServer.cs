@@ -115,8 +115,7 @@ namespace com.Drareno.SqliteServer
                                                     new SQLiteParameter("@Value",logModel.Value),
                                                     new SQLiteParameter("@Description",logModel.Description)
                                       };
-                // The result is taken from ExecuteScalar of a plain INSERT.
-                return Convert.ToInt32(SQLiteHelper.ExecuteScalar(SQLiteHelper.GetConnectionStr(), CommandType.Text, strSql, parameters));
+                return SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(), CommandType.Text, strSql, parameters);
 
             }
             catch (Exception ex)

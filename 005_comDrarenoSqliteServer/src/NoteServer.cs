@@ -263,7 +263,7 @@ namespace com.Drareno.SqliteServer
         {
             string sql = "UPDATE Note SET PId = @PId, Title = @Title,TitleFormat = @TitleFormat, Content = @Content, Rtf = @Rtf," +
                 "Style = @Style,Color = @Color,Type = @Type,HasReminder = @HasReminder,IsHidden = @IsHidden,IsMini = @IsMini," +
-                "IsTrash = @IsTrash,IsTopmost = @IsTopmost,Size = @Size,Tag = @Tag,ModifyTime = @ModifyTime,PIndex = @PIndex,IsLock = @IsLock " +
+                "IsTrash = @IsTrash,IsTopmost = @IsTopmost,Size = @Size,Tag = @Tag,ModifyTime = @ModifyTime,Tansparency = @Tansparency,Tilt = @Tilt,PIndex = @PIndex,IsLock = @IsLock " +
                 "WHERE Id = @Id";
             try
             {
@@ -747,7 +747,6 @@ namespace com.Drareno.SqliteServer
                     {
                         if (Convert.ToBoolean(dr["IsLock"].ToString()))
                         {
-                            dr["Content"] = DES.DecryptDES(dr["Content"].ToString(), new UserServer().GetDESPassword());
                             dr["Title"] = DES.DecryptDES(dr["Title"].ToString(), new UserServer().GetDESPassword());
                         }
                     }
