@@ -279,7 +279,7 @@ namespace com.Drareno.SqliteServer
 
 
                 #region 临时文件与当前文件的数据同步
-                var updateMemoList1 = (from tran in tranMemoList
+                var updateTranMemoList = (from tran in tranMemoList
                                        join ori in oriMemoList on tran.ID equals ori.ID
                                        select new
                                        {
@@ -289,8 +289,8 @@ namespace com.Drareno.SqliteServer
                                        } into B
                                        where B.tran.ModifyTime < B.ModifyTime
                                        select oriMemoList.First(o => o.ID == B.tran.ID)).ToList();
-                var insertMemoList1 = oriMemoList.Where(p => !tranMemoList.Select(a => a.ID).Contains(p.ID)).ToList();
-                var updateDataList1 = (from tran in tranDataList
+                var insertTranMemoList = oriMemoList.Where(p => !tranMemoList.Select(a => a.ID).Contains(p.ID)).ToList();
+                var updateTranDataList = (from tran in tranDataList
                                        join ori in oriDataList on tran.ID equals ori.ID
                                        select new
                                        {
@@ -300,8 +300,8 @@ namespace com.Drareno.SqliteServer
                                        } into B
                                        where B.tran.ModifyTime < B.ModifyTime
                                        select new { tran = oriDataList.First(o => o.ID == B.tran.ID), B.IsLock }).ToList();
-                var insertDataList1 = oriDataList.Where(p => !tranDataList.Select(a => a.ID).Contains(p.ID)).ToList();
-                var updateReminderList1 = (from tran in tranReminderList
+                var insertTranDataList = oriDataList.Where(p => !tranDataList.Select(a => a.ID).Contains(p.ID)).ToList();
+                var updateTranReminderList = (from tran in tranReminderList
                                            join ori in oriReminderList on tran.ID equals ori.ID
                                            select new
                                            {
@@ -310,7 +310,7 @@ namespace com.Drareno.SqliteServer
                                            } into B
                                            where B.tran.ModifyTime < B.ModifyTime
                                            select oriReminderList.First(o => o.ID == B.tran.ID)).ToList();
-                var insertReminderList1 = oriReminderList.Where(p => !tranReminderList.Select(a => a.ID).Contains(p.ID)).ToList();
+                var insertTranReminderList = oriReminderList.Where(p => !tranReminderList.Select(a => a.ID).Contains(p.ID)).ToList();
                 #endregion
                 //将数据同步到当前的数据库中
                 SQLiteConnection conn = new SQLiteConnection(SQLiteHelper.GetConnectionStr());
@@ -359,13 +359,13 @@ namespace com.Drareno.SqliteServer
                 #region
                 SQLiteConnection tranconn = new SQLiteConnection(SQLiteHelper.GetConnectionStr(filepath));
                 tranconn.Open();
-                SQLiteTransaction trantran = tranconn.BeginTransaction();
+                SQLiteTransaction tranSqlTran = tranconn.BeginTransaction();
                 try
                 {
                     #region 同步到临时文件中
-                    foreach (var memo in updateMemoList1) memoServer.Update(trantran, memo);
-                    foreach (var memo in insertMemoList1) memoServer.Insert(trantran, string.Empty, memo);
-                    foreach (var data in updateDataList1)
+                    foreach (var memo in updateTranMemoList) memoServer.Update(tranSqlTran, memo);
+                    foreach (var memo in insertTranMemoList) memoServer.Insert(tranSqlTran, string.Empty, memo);
+                    foreach (var data in updateTranDataList)
                     {
                         if (data.IsLock && new UserServer().HasPassword())
                         {
@@ -374,9 +374,9 @@ namespace com.Drareno.SqliteServer
                             if (!string.IsNullOrEmpty(data.tran.Rtf))
                                 data.tran.Rtf = DES.EncryptDES(data.tran.Rtf, new UserServer().GetDESPassword());
                         }
-                        dataServer.Update(trantran, data.tran);
+                        dataServer.Update(tranSqlTran, data.tran);
                     }
-                    foreach (var data in insertDataList1)
+                    foreach (var data in insertTranDataList)
                     {
                         if (data.IsLock && new UserServer().HasPassword())
                         {
@@ -385,12 +385,12 @@ namespace com.Drareno.SqliteServer
                             if (!string.IsNullOrEmpty(data.Rtf))
                                 data.Rtf = DES.EncryptDES(data.Rtf, new UserServer().GetDESPassword());
                         }
-                        dataServer.Insert(trantran, data);
+                        dataServer.Insert(tranSqlTran, data);
                     }
-                    foreach (var reminder in updateReminderList1) remindeServer.Update(trantran, reminder);
-                    foreach (var reminder in insertReminderList1) remindeServer.Insert(trantran, reminder);
+                    foreach (var reminder in updateTranReminderList) remindeServer.Update(tranSqlTran, reminder);
+                    foreach (var reminder in insertTranReminderList) remindeServer.Insert(tranSqlTran, reminder);
                     #endregion
-                    trantran.Commit();
+                    tranSqlTran.Commit();
                     tranconn.Close();
                     sqlTran.Commit();
                     conn.Close();
@@ -400,7 +400,7 @@ namespace com.Drareno.SqliteServer
                 }
                 catch (Exception ex)
                 {
-                    if (trantran.Connection != null) trantran.Rollback();
+                    if (tranSqlTran.Connection != null) tranSqlTran.Rollback();
                     tranconn.Close();
                     if (sqlTran.Connection != null) sqlTran.Commit();
                     conn.Close();
