@@ -993,9 +993,9 @@ namespace com.Drareno.SqliteServer
                 string ids = string.Join("','", noteModels.Select(s => s.ID).ToArray());
                 string sql = "DELETE FROM Note WHERE Id IN('" + ids + "') AND IsTrash = 1";
                 int reDeleteNo = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(), CommandType.Text, sql);
-                foreach (var note in reminderModels)
+                foreach (var reminder in reminderModels)
                 {
-                    ReminderList.Delete(note.NoteID);
+                    ReminderList.Delete(reminder.NoteID);
                 }
                 try
                 {
@@ -1030,9 +1030,9 @@ namespace com.Drareno.SqliteServer
                 int reDeleteNo = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(filePath), CommandType.Text, sql);
                 if (string.IsNullOrEmpty(filePath))
                 {
-                    foreach (var note in reminderModels)
+                    foreach (var reminder in reminderModels)
                     {
-                        ReminderList.Delete(note.NoteID);
+                        ReminderList.Delete(reminder.NoteID);
                     }
                     try
                     {
