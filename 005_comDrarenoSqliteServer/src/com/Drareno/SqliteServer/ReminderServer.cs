@@ -206,18 +206,18 @@ namespace com.Drareno.SqliteServer
             // when Update or Insert then returns 0.
             NoteServer objnote = new NoteServer();
             objnote.UpdateHasReminder(true, info.NoteID);
-            int Flag = 0;
+            int rowCount = 0;
             // A note has at most one reminder row here: existence, update and delete all match on
             // NoteID, not on the reminder's own ID.
             if (IsExist(info.NoteID))
             {
-                Flag = Update(info);
+                rowCount = Update(info);
             }
             else
             {
-                Flag = Insert(info);
+                rowCount = Insert(info);
             }
-            return Flag;
+            return rowCount;
         }
 
         /// <summary>
@@ -270,7 +270,7 @@ namespace com.Drareno.SqliteServer
         {
             try
             {
-                int Flag = 0;
+                int rowCount = 0;
                 // The column list and the parameter list must stay in the same order and match by
                 // name. RepeatType is stored as the picklist Index, not as the model.
                 string sql = "Insert Into Reminder(ID,NoteID,ReminderTime,IsRepeat,RepeatTime,RepeatType,IsShowMessage,EarlierTime,IsSnooze,SnoozeReminderTime,IsPlaySound,Sound,IsRepeatSound,SoundRepeatTimes,IsLaunch,Launch,IsTrash,CreateTime,ModifyTime)"
@@ -302,21 +302,21 @@ namespace com.Drareno.SqliteServer
                 {
                     if (string.IsNullOrEmpty(constr))
                     {
-                        Flag = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(), CommandType.Text, sql, parameters);
+                        rowCount = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(), CommandType.Text, sql, parameters);
                     }
                     else
                     {
-                        Flag = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(constr), CommandType.Text, sql, parameters);
+                        rowCount = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(constr), CommandType.Text, sql, parameters);
                     }
                 }
                 else
                 {
-                    Flag = SQLiteHelper.ExecuteNonQuery(tran, CommandType.Text, sql, parameters);
+                    rowCount = SQLiteHelper.ExecuteNonQuery(tran, CommandType.Text, sql, parameters);
                 }
                 // Reached only when ExecuteNonQuery did not throw. A failed insert leaves
                 // ReminderList unchanged.
                 ReminderList.Add(info.NoteID);
-                return Flag;
+                return rowCount;
             }
             catch (Exception ex)
             {
@@ -334,7 +334,7 @@ namespace com.Drareno.SqliteServer
         {
             try
             {
-                int Flag = 0;
+                int rowCount = 0;
                 // Matches on NoteID, so every row for the note gets the same values. The return is
                 // the affected row count, so 0 means either no row or a failure that was logged.
                 string sql = "UPDATE Reminder SET ReminderTime=@ReminderTime,IsRepeat=@IsRepeat,RepeatTime=@RepeatTime,"
@@ -364,11 +364,11 @@ namespace com.Drareno.SqliteServer
                     new SQLiteParameter("@ModifyTime",DateTimeConverter.LocalTime2GreenwishTime(DateTime.Now)),
                     new SQLiteParameter("@NoteID",info.NoteID.ToString())
                 };
-                Flag = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(), CommandType.Text, sql, parameters);
+                rowCount = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(), CommandType.Text, sql, parameters);
                 // Runs only after the statement has not thrown. On an exception the cache is left
                 // as it was and 0 is returned.
                 ReminderList.Update(info.NoteID);
-                return Flag;
+                return rowCount;
             }
             catch (Exception ex)
             {
@@ -410,21 +410,21 @@ namespace com.Drareno.SqliteServer
                     new SQLiteParameter("@ModifyTime",DateTimeConverter.LocalTime2GreenwishTime(DateTime.Now)),
                     new SQLiteParameter("@NoteID",info.NoteID.ToString())
                 };
-                int Flag = 0;
+                int rowCount = 0;
                 // A null tran falls back to the default connection. There is no overload here that
                 // takes a database path.
                 if (tran == null)
                 {
-                    Flag = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(), CommandType.Text, sql, parameters);
+                    rowCount = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(), CommandType.Text, sql, parameters);
                 }
                 else
                 {
-                    Flag = SQLiteHelper.ExecuteNonQuery(tran, CommandType.Text, sql, parameters);
+                    rowCount = SQLiteHelper.ExecuteNonQuery(tran, CommandType.Text, sql, parameters);
                 }
                 // Runs on the transaction path before any commit, so the cache can already list
                 // the note when the caller later rolls back.
                 ReminderList.Add(info.NoteID);
-                return Flag;
+                return rowCount;
             }
             catch (Exception ex)
             {
@@ -443,9 +443,9 @@ namespace com.Drareno.SqliteServer
             try
             {
                 string strsql = "Delete From Reminder Where NoteID ='" + id.ToString() + "'";
-                // Flag is the number of rows deleted. A note with no reminder returns 0 with no
+                // rowCount is the number of rows deleted. A note with no reminder returns 0 with no
                 // error.
-                int Flag = SQLiteHelper.ExecuteNonQuery(strsql);
+                int rowCount = SQLiteHelper.ExecuteNonQuery(strsql);
                 // A failure to write the deletion log is swallowed, so the reminder is still
                 // removed from ReminderList and the delete count is returned.
                 try
@@ -456,7 +456,7 @@ namespace com.Drareno.SqliteServer
                 catch { }
 
                 ReminderList.Delete(id);
-                return Flag;
+                return rowCount;
             }
             catch (Exception ex)
             {
@@ -480,7 +480,7 @@ namespace com.Drareno.SqliteServer
                 string strsql = "Delete From Reminder Where NoteID IN ('" + NoteIDs + "')";
                 // filePath selects the database file. The same value decides whether the deletion
                 // is logged below.
-                int Flag = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(filePath), CommandType.Text, strsql);
+                int rowCount = SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(filePath), CommandType.Text, strsql);
                 // Only deletions from the default database, with an empty filePath, are logged.
                 // All IDs go into one log entry as the joined string.
                 if (string.IsNullOrEmpty(filePath))
@@ -491,7 +491,7 @@ namespace com.Drareno.SqliteServer
                 // The whole cache is rebuilt rather than dropping each ID. This happens even when
                 // filePath points at another database.
                 ReminderList.Init();
-                return Flag;
+                return rowCount;
             }
             catch (Exception ex)
             {
