@@ -61,7 +61,7 @@ namespace com.Drareno.SqliteServer
                     new SQLiteParameter("@HotkeyCode", info.HotkeyCodeText) 
 					};
 
-                return Convert.ToInt32(SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(), CommandType.Text, strSql, parameters));
+                return SQLiteHelper.ExecuteNonQuery(SQLiteHelper.GetConnectionStr(), CommandType.Text, strSql, parameters);
             }
             catch (Exception ex)
             {

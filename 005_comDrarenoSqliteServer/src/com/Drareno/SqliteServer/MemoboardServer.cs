@@ -368,7 +368,7 @@ namespace com.Drareno.SqliteServer
                         lst.Add(new MemoboardModel
                             (
                                 new Guid(dr["ID"].ToString()),
-                                new Guid(PId.ToString()),
+                                PId,
                                 dr["Caption"].ToString(),
                                 new MemoPosition(dr["MemoPostion"].ToString()),
                                 Convert.ToBoolean(dr["IsLock"]),
