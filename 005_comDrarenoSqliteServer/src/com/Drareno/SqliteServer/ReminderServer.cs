@@ -204,8 +204,8 @@ namespace com.Drareno.SqliteServer
         {
             // Flags the note as having a reminder before the save runs, so the flag is set even
             // when Update or Insert then returns 0.
-            NoteServer objnote = new NoteServer();
-            objnote.UpdateHasReminder(true, info.NoteID);
+            NoteServer noteServer = new NoteServer();
+            noteServer.UpdateHasReminder(true, info.NoteID);
             int rowCount = 0;
             // A note has at most one reminder row here: existence, update and delete all match on
             // NoteID, not on the reminder's own ID.
