@@ -26,10 +26,10 @@ namespace com.Drareno.Notes
 		private void Language()
 		{
 			FontFamily = Resource.libLan.Instance().FontFamily;
-			Title = I18N(COD.LT_87);
-			remindCheckBox.Content = I18N(COD.LT_83);
-			captionText.Text = I18N(COD.LT_86);
-			closeButton.Content = I18N(COD.LT_76);
+			Title = I18N(OpenTripStrings.TitleKey);
+			remindCheckBox.Content = I18N(OpenTripStrings.NoRemindKey);
+			captionText.Text = I18N(OpenTripStrings.CaptionKey);
+			closeButton.Content = I18N(OpenTripStrings.CloseKey);
 		}
 
 		void Win_Loaded(object sender, RoutedEventArgs e)
@@ -46,8 +46,8 @@ namespace com.Drareno.Notes
 			// Cycles 1..5: the index starts at 0, so the first tick shows picture 1, and after 5
 			// it wraps back to 1, never 0.
 			imageIndex = imageIndex > 5 ? 1 : imageIndex;
-			slideImage.Source = new BitmapImage(new Uri(COD.apppath 
-				+ COD.L3 + imageIndex.ToString() + COD.L9, UriKind.RelativeOrAbsolute));
+			slideImage.Source = new BitmapImage(new Uri(OpenTripStrings.apppath 
+				+ OpenTripStrings.SlideFolder + imageIndex.ToString() + OpenTripStrings.SlideExtension, UriKind.RelativeOrAbsolute));
 		}
 
 		private void Win_Activated(object sender, EventArgs e)
