@@ -344,17 +344,17 @@ namespace com.Drareno.Notes
 
         public void Dispose()
         {
-            DisposeCore(true);
+            Dispose(true);
             GC.SuppressFinalize(this);
         }
 
-        protected void DisposeCore(bool disposing)
+        protected void Dispose(bool disposing)
         {
         }
 
         ~MainWin()
         {
-            DisposeCore(false);
+            Dispose(false);
         }
 
         public void UnsubscribeTrim()

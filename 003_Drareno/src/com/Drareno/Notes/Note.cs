@@ -1093,14 +1093,14 @@ namespace com.Drareno.Notes
         /// </summary>
         public void Dispose()
         {
-            ReleaseResources(true);
+            Dispose(true);
             GC.SuppressFinalize(this);
         }
 
         /// <summary>
         /// Dispose 方法的受保护版本.
         /// </summary>
-        protected void ReleaseResources(bool disposeManagedResources)
+        protected void Dispose(bool disposeManagedResources)
         {
             //不要卸载可视对象否则视图将不可用
 
@@ -1136,7 +1136,7 @@ namespace com.Drareno.Notes
 
         ~Note()
         {
-            ReleaseResources(false);
+            Dispose(false);
         }
 
         private void UC_Closed(object sender, EventArgs e)
