@@ -963,7 +963,7 @@ namespace com.Drareno.Notes
             ContextMenuLauncher.ShowContextMenu<Note>(this, ExpandedGrid, PlacementMode.MousePoint, MenuKind.Title);
         }
 
-        private void inkCanvas1_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
+        private void InkBox_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
             ContextMenuLauncher.ShowContextMenu<Note>(this, ExpandedGrid, PlacementMode.MousePoint, MenuKind.Ink);
         }
@@ -1058,7 +1058,7 @@ namespace com.Drareno.Notes
             }
         }
 
-        private void inkCanvas1_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        private void InkBox_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             this.IsModified = true;
 
@@ -1147,7 +1147,7 @@ namespace com.Drareno.Notes
             SetProcessWorkingSetSize(Process.GetCurrentProcess().Handle, -1, -1);
         }
 
-        private void inkCanvas1_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void InkBox_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             if (this.IsLoaded)
             {
