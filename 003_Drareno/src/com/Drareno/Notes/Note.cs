@@ -1139,7 +1139,7 @@ namespace com.Drareno.Notes
             Dispose(false);
         }
 
-        private void UC_Closed(object sender, EventArgs e)
+        private void Note_Closed(object sender, EventArgs e)
         {
             DesktopNotesManager.GetInstance().RemoveNote(this);
             TrayIconHost.GetInstance().ClearCaches();
