@@ -555,18 +555,18 @@ namespace com.Drareno.Notes
             System.Drawing.Bitmap orgImage = DrawingExtensions.CaptureVirtualScreen();
 
             System.Drawing.Rectangle clone = new System.Drawing.Rectangle(X, y, width, height);
-            System.Drawing.Rectangle rect1 = new System.Drawing.Rectangle(0, 0, clone.Width, clone.Height);
+            System.Drawing.Rectangle target = new System.Drawing.Rectangle(0, 0, clone.Width, clone.Height);
             if (orgImage != null)
             {
-                System.Drawing.Bitmap map2 = new System.Drawing.Bitmap(clone.Width, clone.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-                using (System.Drawing.Graphics graphics4 = System.Drawing.Graphics.FromImage(map2))
+                System.Drawing.Bitmap cropped = new System.Drawing.Bitmap(clone.Width, clone.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(cropped))
                 {
-                    graphics4.DrawImage(orgImage, rect1, clone, System.Drawing.GraphicsUnit.Pixel);
+                    graphics.DrawImage(orgImage, target, clone, System.Drawing.GraphicsUnit.Pixel);
                 }
 
                 // The full-screen bitmap is disposed here; only the cropped copy is returned.
                 orgImage.Dispose();
-                return DrawingExtensions.ToBitmapSource(map2);
+                return DrawingExtensions.ToBitmapSource(cropped);
 
             }
             return null;
