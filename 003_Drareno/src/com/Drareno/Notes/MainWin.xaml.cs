@@ -47,7 +47,7 @@ namespace com.Drareno.Notes
 
         string trialKeyPath = "<encrypted-trial-key-path>";
 
-        DoubleAnimationUsingKeyFrames daShow = new DoubleAnimationUsingKeyFrames()
+        DoubleAnimationUsingKeyFrames daCollapse = new DoubleAnimationUsingKeyFrames()
         {
             BeginTime = TimeSpan.Parse("00:00:00"),
             KeyFrames =
@@ -57,7 +57,7 @@ namespace com.Drareno.Notes
             }
         };
 
-        DoubleAnimationUsingKeyFrames daHidden = new DoubleAnimationUsingKeyFrames()
+        DoubleAnimationUsingKeyFrames daExpand = new DoubleAnimationUsingKeyFrames()
         {
             BeginTime = TimeSpan.Parse("00:00:00.1"),
             KeyFrames =
@@ -479,20 +479,20 @@ namespace com.Drareno.Notes
         private void memoButton_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             // Only a fully open (336) or fully closed (0) panel starts an animation. Widths in the
-            // middle of an animation are ignored. daShow shrinks the panel from 336 to 0, and
-            // daHidden grows it from 0 to 336 after a 0.1 s delay.
+            // middle of an animation are ignored. daCollapse shrinks the panel from 336 to 0, and
+            // daExpand grows it from 0 to 336 after a 0.1 s delay.
             if (this.sidePanel.Width == 336)
             {
                 gridShowTimer.Stop();
                 gridHideTimer.Start();
                 this.sidePanel.HorizontalAlignment = HorizontalAlignment.Center;
-                this.sidePanel.BeginAnimation(FrameworkElement.WidthProperty, daShow);
+                this.sidePanel.BeginAnimation(FrameworkElement.WidthProperty, daCollapse);
             }
             else if (this.sidePanel.Width == 0)
             {
                 this.sidePanel.HorizontalAlignment = HorizontalAlignment.Center;
 
-                this.sidePanel.BeginAnimation(FrameworkElement.WidthProperty, daHidden);
+                this.sidePanel.BeginAnimation(FrameworkElement.WidthProperty, daExpand);
             }
         }
 
