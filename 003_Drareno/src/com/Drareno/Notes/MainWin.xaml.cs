@@ -40,7 +40,7 @@ namespace com.Drareno.Notes
         DispatcherTimer Memory_timer = new DispatcherTimer();
         bool Memory_flag = true;
 
-        Thread time = null;
+        Thread memoryWatcher = null;
 
         DispatcherTimer gridShowTimer = new DispatcherTimer();
         DispatcherTimer gridHideTimer = new DispatcherTimer();
@@ -194,8 +194,8 @@ namespace com.Drareno.Notes
 
             // The memory watcher runs on its own thread and loops until MainWin_Closing clears
             // Memory_flag.
-            time = new Thread(DoTimer);
-            time.Start();
+            memoryWatcher = new Thread(WatchMemory);
+            memoryWatcher.Start();
         }
 
         /// <summary>
@@ -1046,20 +1046,20 @@ namespace com.Drareno.Notes
         [DllImport("kernel32.dll", EntryPoint = "SetProcessWorkingSetSize")]
         public static extern int SetProcessWorkingSetSize(IntPtr process, int minSize, int maxSize);
 
-        private void DoTimer()
+        private void WatchMemory()
         {
             // On NT 6 and later the private working set counter is used; earlier systems read
             // WorkingSet64.
             if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version.Major >= 6)
             {
-                Window_Loaded_performancecounter();
+                WatchPrivateWorkingSet();
                 return;
             }
-            Window_Loaded_processobj();
+            WatchWorkingSet();
 
         }
 
-        private void Window_Loaded_processobj()
+        private void WatchWorkingSet()
         {
             using (Process currentProcess = Process.GetCurrentProcess())
             {
@@ -1076,7 +1076,7 @@ namespace com.Drareno.Notes
             }
         }
 
-        private void Window_Loaded_performancecounter()
+        private void WatchPrivateWorkingSet()
         {
             using (Process currentProcess = Process.GetCurrentProcess())
             {
