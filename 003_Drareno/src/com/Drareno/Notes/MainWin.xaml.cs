@@ -359,7 +359,7 @@ namespace com.Drareno.Notes
 
         public void UnsubscribeTrim()
         {
-            Memory_timer.Tick -= Timer_Timer_Tick;
+            Memory_timer.Tick -= Memory_timer_Tick;
             reminderScheduler.checkTimer.Stop();
         }
 
@@ -367,7 +367,7 @@ namespace com.Drareno.Notes
         /// The second collection reclaims objects that were released by the finalizers that just
         /// ran.
         /// </summary>
-        private void Timer_Timer_Tick(object sender, EventArgs e)
+        private void Memory_timer_Tick(object sender, EventArgs e)
         {
             GC.Collect();
             GC.WaitForPendingFinalizers();
@@ -379,7 +379,7 @@ namespace com.Drareno.Notes
         /// </summary>
         public void SubscribeTrim()
         {
-            Memory_timer.Tick += Timer_Timer_Tick;
+            Memory_timer.Tick += Memory_timer_Tick;
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
