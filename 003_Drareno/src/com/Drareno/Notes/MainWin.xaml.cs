@@ -883,8 +883,8 @@ namespace com.Drareno.Notes
         /// </summary>
         private void btnShowAbout_Click(object sender, RoutedEventArgs e)
         {
-            About button = new About();
-            button.ShowDialog();
+            About about = new About();
+            about.ShowDialog();
             Window_Activated();
         }
 
@@ -1014,8 +1014,8 @@ namespace com.Drareno.Notes
         /// </summary>
         private void mbtnPreferences_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Preferences button = new Preferences();
-            button.ShowDialog();
+            Preferences preferences = new Preferences();
+            preferences.ShowDialog();
             Window_Activated();
         }
 
