@@ -876,9 +876,9 @@ namespace com.Drareno.Notes
             {
                 if (MiniGrid.Visibility == Visibility.Visible)
                 {
-                    UnlockNote un = new UnlockNote(this);
-                    DesktopNotesManager.GetInstance().CenterWindowOnNote(this, un);
-                    if (un.DialogResult.Value)
+                    UnlockNote unlockDialog = new UnlockNote(this);
+                    DesktopNotesManager.GetInstance().CenterWindowOnNote(this, unlockDialog);
+                    if (unlockDialog.DialogResult.Value)
                     {
                         ExpandedPanel.Visibility = Visibility.Visible;
                         MiniGrid.Visibility = Visibility.Collapsed;
@@ -886,7 +886,7 @@ namespace com.Drareno.Notes
                         ToolPanel.Visibility = Visibility.Visible;
                         MiniPanel.Visibility = Visibility.Visible;
 
-                        if (un.GetSelectedMode() == PasswordMode.Unlock)
+                        if (unlockDialog.GetSelectedMode() == PasswordMode.Unlock)
                         {
                             UnlockedIconPanel.Visibility = Visibility.Visible;
                             LockedIconPanel.Visibility = Visibility.Collapsed;
@@ -896,7 +896,7 @@ namespace com.Drareno.Notes
 
 
                         }
-                        else if (un.GetSelectedMode() == PasswordMode.LockAgain)
+                        else if (unlockDialog.GetSelectedMode() == PasswordMode.LockAgain)
                         {
 
                             LockIcon.Source = new BitmapImage(new Uri("Resource/Image/Operation/UnLock.png", UriKind.Relative));
