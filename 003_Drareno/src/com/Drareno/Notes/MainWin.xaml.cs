@@ -40,14 +40,14 @@ namespace com.Drareno.Notes
         DispatcherTimer Memory_timer = new DispatcherTimer();
         bool Memory_flag = true;
 
-        Thread time = null;
+        Thread memoryWatcher = null;
 
         DispatcherTimer gridShowTimer = new DispatcherTimer();
         DispatcherTimer gridHideTimer = new DispatcherTimer();
 
         string trialKeyPath = "<encrypted-trial-key-path>";
 
-        DoubleAnimationUsingKeyFrames daShow = new DoubleAnimationUsingKeyFrames()
+        DoubleAnimationUsingKeyFrames daCollapse = new DoubleAnimationUsingKeyFrames()
         {
             BeginTime = TimeSpan.Parse("00:00:00"),
             KeyFrames =
@@ -57,7 +57,7 @@ namespace com.Drareno.Notes
             }
         };
 
-        DoubleAnimationUsingKeyFrames daHidden = new DoubleAnimationUsingKeyFrames()
+        DoubleAnimationUsingKeyFrames daExpand = new DoubleAnimationUsingKeyFrames()
         {
             BeginTime = TimeSpan.Parse("00:00:00.1"),
             KeyFrames =
@@ -194,8 +194,8 @@ namespace com.Drareno.Notes
 
             // The memory watcher runs on its own thread and loops until MainWin_Closing clears
             // Memory_flag.
-            time = new Thread(DoTimer);
-            time.Start();
+            memoryWatcher = new Thread(WatchMemory);
+            memoryWatcher.Start();
         }
 
         /// <summary>
@@ -344,22 +344,22 @@ namespace com.Drareno.Notes
 
         public void Dispose()
         {
-            DisposeCore(true);
+            Dispose(true);
             GC.SuppressFinalize(this);
         }
 
-        protected void DisposeCore(bool disposing)
+        protected void Dispose(bool disposing)
         {
         }
 
         ~MainWin()
         {
-            DisposeCore(false);
+            Dispose(false);
         }
 
         public void UnsubscribeTrim()
         {
-            Memory_timer.Tick -= Timer_Timer_Tick;
+            Memory_timer.Tick -= Memory_timer_Tick;
             reminderScheduler.checkTimer.Stop();
         }
 
@@ -367,7 +367,7 @@ namespace com.Drareno.Notes
         /// The second collection reclaims objects that were released by the finalizers that just
         /// ran.
         /// </summary>
-        private void Timer_Timer_Tick(object sender, EventArgs e)
+        private void Memory_timer_Tick(object sender, EventArgs e)
         {
             GC.Collect();
             GC.WaitForPendingFinalizers();
@@ -379,7 +379,7 @@ namespace com.Drareno.Notes
         /// </summary>
         public void SubscribeTrim()
         {
-            Memory_timer.Tick += Timer_Timer_Tick;
+            Memory_timer.Tick += Memory_timer_Tick;
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -479,20 +479,20 @@ namespace com.Drareno.Notes
         private void memoButton_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             // Only a fully open (336) or fully closed (0) panel starts an animation. Widths in the
-            // middle of an animation are ignored. daShow shrinks the panel from 336 to 0, and
-            // daHidden grows it from 0 to 336 after a 0.1 s delay.
+            // middle of an animation are ignored. daCollapse shrinks the panel from 336 to 0, and
+            // daExpand grows it from 0 to 336 after a 0.1 s delay.
             if (this.sidePanel.Width == 336)
             {
                 gridShowTimer.Stop();
                 gridHideTimer.Start();
                 this.sidePanel.HorizontalAlignment = HorizontalAlignment.Center;
-                this.sidePanel.BeginAnimation(FrameworkElement.WidthProperty, daShow);
+                this.sidePanel.BeginAnimation(FrameworkElement.WidthProperty, daCollapse);
             }
             else if (this.sidePanel.Width == 0)
             {
                 this.sidePanel.HorizontalAlignment = HorizontalAlignment.Center;
 
-                this.sidePanel.BeginAnimation(FrameworkElement.WidthProperty, daHidden);
+                this.sidePanel.BeginAnimation(FrameworkElement.WidthProperty, daExpand);
             }
         }
 
@@ -555,18 +555,18 @@ namespace com.Drareno.Notes
             System.Drawing.Bitmap orgImage = DrawingExtensions.CaptureVirtualScreen();
 
             System.Drawing.Rectangle clone = new System.Drawing.Rectangle(X, y, width, height);
-            System.Drawing.Rectangle rect1 = new System.Drawing.Rectangle(0, 0, clone.Width, clone.Height);
+            System.Drawing.Rectangle target = new System.Drawing.Rectangle(0, 0, clone.Width, clone.Height);
             if (orgImage != null)
             {
-                System.Drawing.Bitmap map2 = new System.Drawing.Bitmap(clone.Width, clone.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-                using (System.Drawing.Graphics graphics4 = System.Drawing.Graphics.FromImage(map2))
+                System.Drawing.Bitmap cropped = new System.Drawing.Bitmap(clone.Width, clone.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(cropped))
                 {
-                    graphics4.DrawImage(orgImage, rect1, clone, System.Drawing.GraphicsUnit.Pixel);
+                    graphics.DrawImage(orgImage, target, clone, System.Drawing.GraphicsUnit.Pixel);
                 }
 
                 // The full-screen bitmap is disposed here; only the cropped copy is returned.
                 orgImage.Dispose();
-                return DrawingExtensions.ToBitmapSource(map2);
+                return DrawingExtensions.ToBitmapSource(cropped);
 
             }
             return null;
@@ -883,8 +883,8 @@ namespace com.Drareno.Notes
         /// </summary>
         private void btnShowAbout_Click(object sender, RoutedEventArgs e)
         {
-            About button = new About();
-            button.ShowDialog();
+            About about = new About();
+            about.ShowDialog();
             Window_Activated();
         }
 
@@ -1014,8 +1014,8 @@ namespace com.Drareno.Notes
         /// </summary>
         private void mbtnPreferences_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Preferences button = new Preferences();
-            button.ShowDialog();
+            Preferences preferences = new Preferences();
+            preferences.ShowDialog();
             Window_Activated();
         }
 
@@ -1046,20 +1046,20 @@ namespace com.Drareno.Notes
         [DllImport("kernel32.dll", EntryPoint = "SetProcessWorkingSetSize")]
         public static extern int SetProcessWorkingSetSize(IntPtr process, int minSize, int maxSize);
 
-        private void DoTimer()
+        private void WatchMemory()
         {
             // On NT 6 and later the private working set counter is used; earlier systems read
             // WorkingSet64.
             if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version.Major >= 6)
             {
-                Window_Loaded_performancecounter();
+                WatchPrivateWorkingSet();
                 return;
             }
-            Window_Loaded_processobj();
+            WatchWorkingSet();
 
         }
 
-        private void Window_Loaded_processobj()
+        private void WatchWorkingSet()
         {
             using (Process currentProcess = Process.GetCurrentProcess())
             {
@@ -1076,7 +1076,7 @@ namespace com.Drareno.Notes
             }
         }
 
-        private void Window_Loaded_performancecounter()
+        private void WatchPrivateWorkingSet()
         {
             using (Process currentProcess = Process.GetCurrentProcess())
             {

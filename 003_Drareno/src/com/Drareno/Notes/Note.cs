@@ -876,9 +876,9 @@ namespace com.Drareno.Notes
             {
                 if (MiniGrid.Visibility == Visibility.Visible)
                 {
-                    UnlockNote un = new UnlockNote(this);
-                    DesktopNotesManager.GetInstance().CenterWindowOnNote(this, un);
-                    if (un.DialogResult.Value)
+                    UnlockNote unlockDialog = new UnlockNote(this);
+                    DesktopNotesManager.GetInstance().CenterWindowOnNote(this, unlockDialog);
+                    if (unlockDialog.DialogResult.Value)
                     {
                         ExpandedPanel.Visibility = Visibility.Visible;
                         MiniGrid.Visibility = Visibility.Collapsed;
@@ -886,7 +886,7 @@ namespace com.Drareno.Notes
                         ToolPanel.Visibility = Visibility.Visible;
                         MiniPanel.Visibility = Visibility.Visible;
 
-                        if (un.GetSelectedMode() == PasswordMode.Unlock)
+                        if (unlockDialog.GetSelectedMode() == PasswordMode.Unlock)
                         {
                             UnlockedIconPanel.Visibility = Visibility.Visible;
                             LockedIconPanel.Visibility = Visibility.Collapsed;
@@ -896,7 +896,7 @@ namespace com.Drareno.Notes
 
 
                         }
-                        else if (un.GetSelectedMode() == PasswordMode.LockAgain)
+                        else if (unlockDialog.GetSelectedMode() == PasswordMode.LockAgain)
                         {
 
                             LockIcon.Source = new BitmapImage(new Uri("Resource/Image/Operation/UnLock.png", UriKind.Relative));
@@ -963,7 +963,7 @@ namespace com.Drareno.Notes
             ContextMenuLauncher.ShowContextMenu<Note>(this, ExpandedGrid, PlacementMode.MousePoint, MenuKind.Title);
         }
 
-        private void inkCanvas1_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
+        private void InkBox_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
             ContextMenuLauncher.ShowContextMenu<Note>(this, ExpandedGrid, PlacementMode.MousePoint, MenuKind.Ink);
         }
@@ -1058,7 +1058,7 @@ namespace com.Drareno.Notes
             }
         }
 
-        private void inkCanvas1_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        private void InkBox_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             this.IsModified = true;
 
@@ -1093,14 +1093,14 @@ namespace com.Drareno.Notes
         /// </summary>
         public void Dispose()
         {
-            ReleaseResources(true);
+            Dispose(true);
             GC.SuppressFinalize(this);
         }
 
         /// <summary>
         /// Dispose 方法的受保护版本.
         /// </summary>
-        protected void ReleaseResources(bool disposeManagedResources)
+        protected void Dispose(bool disposeManagedResources)
         {
             //不要卸载可视对象否则视图将不可用
 
@@ -1136,10 +1136,10 @@ namespace com.Drareno.Notes
 
         ~Note()
         {
-            ReleaseResources(false);
+            Dispose(false);
         }
 
-        private void UC_Closed(object sender, EventArgs e)
+        private void Note_Closed(object sender, EventArgs e)
         {
             DesktopNotesManager.GetInstance().RemoveNote(this);
             TrayIconHost.GetInstance().ClearCaches();
@@ -1147,7 +1147,7 @@ namespace com.Drareno.Notes
             SetProcessWorkingSetSize(Process.GetCurrentProcess().Handle, -1, -1);
         }
 
-        private void inkCanvas1_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void InkBox_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             if (this.IsLoaded)
             {
