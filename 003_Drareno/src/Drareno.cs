@@ -105,28 +105,28 @@ public sealed class DesktopNotesManager
     /// Shows or hides the footer of every loaded note, then flips the flag so the next call does
     /// the opposite.
     /// </summary>
-    public void ToggleNotesPinned()
+    public void ToggleNoteFooters()
     {
         for (int i = 0; i < Notes.Count; i++)
         {
             if (Notes[i].IsLoaded)
             {
                 Note n = Notes[i];
-                n.ShowHideFooter(_isGo);
+                n.ShowHideFooter(showFooters);
             }
         }
-        _isGo = !_isGo;
+        showFooters = !showFooters;
     }
     /// <summary>
     /// Passed to ShowHideFooter before it is flipped, so the first call passes true.
     /// </summary>
-    bool _isGo = true;
+    bool showFooters = true;
 
     /// <summary>
     /// True shows every loaded note, clears its hidden flag and sets onSpecial. False only hides it
     /// and leaves the stored flag as it is.
     /// </summary>
-    public void SetNotesVisible(bool _isHide)
+    public void SetNotesVisible(bool show)
     {
         for (int i = 0; i < Notes.Count; i++)
         {
@@ -136,7 +136,7 @@ public sealed class DesktopNotesManager
             {
                 Note n = Notes[i];
 
-                if (_isHide)
+                if (show)
                 {
                     n.Visibility = System.Windows.Visibility.Visible;
                     n.NoteInfo.IsHidden = false;
@@ -1282,7 +1282,7 @@ public sealed class HotkeyManager
 
     private void ShowHideAllFooters()
     {
-        DesktopNotesManager.GetInstance().ToggleNotesPinned();
+        DesktopNotesManager.GetInstance().ToggleNoteFooters();
     }
 
     private void HideAllNotes()

@@ -957,7 +957,7 @@ namespace com.Drareno.Notes
 
         private void hplinkWindows_Click(object sender, RoutedEventArgs e)
         {
-            DesktopNotesManager.GetInstance().ToggleNotesPinned();
+            DesktopNotesManager.GetInstance().ToggleNoteFooters();
             Window_Activated();
         }
 

@@ -43,7 +43,7 @@ namespace com.Drareno.Notes.MainMenu
 
         private void Footers_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            DesktopNotesManager.GetInstance().ToggleNotesPinned();
+            DesktopNotesManager.GetInstance().ToggleNoteFooters();
         }
     }
 }
