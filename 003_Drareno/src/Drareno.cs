@@ -66,7 +66,7 @@ public sealed class DesktopNotesManager
     /// <summary>
     /// Row of note stacks in use, starting at 1, used to compute the top of each new column.
     /// </summary>
-    private int daynow = 1;
+    private int stackRow = 1;
 
     private DesktopNotesManager()
     {
@@ -249,15 +249,15 @@ public sealed class DesktopNotesManager
             else if (FreePosition.X > SystemParameters.WorkArea.Width / 2)
             {
                 FreePosition.X = FreePosition.X - 215 - 50;
-                // Row top is (daynow - 1) * 180 + daynow * 50. Row 1 gives 50, row 2 gives 280,
+                // Row top is (stackRow - 1) * 180 + stackRow * 50. Row 1 gives 50, row 2 gives 280,
                 // row 3 gives 510.
-                FreePosition.Y = (daynow-1) * 180 + daynow * 50;
+                FreePosition.Y = (stackRow-1) * 180 + stackRow * 50;
             }
             else
             {
-                daynow++;
+                stackRow++;
                 FreePosition.X = SystemParameters.WorkArea.Width - 215 - 50;
-                FreePosition.Y = (daynow - 1) * 180 + daynow * 50;
+                FreePosition.Y = (stackRow - 1) * 180 + stackRow * 50;
             }
         }
         else
