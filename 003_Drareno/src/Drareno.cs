@@ -276,41 +276,41 @@ public sealed class DesktopNotesManager
     /// </summary>
     public string FormatReminderTime(DateTime time)
     {
-        string te = string.Empty;
+        string text = string.Empty;
         TimeSpan span = DateKeyComparer.ToTimeKey(time) - DateKeyComparer.ToTimeKey(DateTime.Now);
         int day = (time.Date - DateTime.Now.Date).Days;
         // A time already past is shown as firing at the next program start.
         if (span.TotalMinutes < 0)
         {
-            te = libLan.I18N("next program start");
+            text = libLan.I18N("next program start");
         }
         else
         {
             if (day >= 2)
             {
-                te = string.Format(libLan.I18N("next reminder day"), time.ToLongDateString(), time.ToShortTimeString());
+                text = string.Format(libLan.I18N("next reminder day"), time.ToLongDateString(), time.ToShortTimeString());
             }
             else if (day == 1 && span.TotalHours >= 1)
             {
-                te = string.Format(libLan.I18N("next reminder hour"), time.ToShortTimeString());
+                text = string.Format(libLan.I18N("next reminder hour"), time.ToShortTimeString());
             }
             else if (day == 0 && span.Hours >= 1)
             {
-                te = string.Format(libLan.I18N("today reminder hour"), time.ToShortTimeString());
+                text = string.Format(libLan.I18N("today reminder hour"), time.ToShortTimeString());
             }
             else if (span.TotalHours < 1 && span.TotalMinutes >= 1)
             {
                 // Both times are cut to the minute, so 12:15 seen at 12:00:30 shows 15.
-                te = string.Format(libLan.I18N("next reminder minute"), span.Minutes);
+                text = string.Format(libLan.I18N("next reminder minute"), span.Minutes);
             }
             else if (span.TotalMinutes < 1)
             {
-                te = libLan.I18N("next reminder in 1 minutes");
+                text = libLan.I18N("next reminder in 1 minutes");
             }
             
 
         }
-        return te;
+        return text;
     }
 
     /// <summary>
@@ -339,7 +339,7 @@ public sealed class DesktopNotesManager
                 // Values that do not split into exactly two parts leave the time as it is.
                 if (s.Length == 2)
                 {
-                    int _co = Convert.ToInt32(s[0]);
+                    int interval = Convert.ToInt32(s[0]);
                     // Adds the interval until the time is no longer in the past and is past the
                     // current next time. Example: 09:00 every 2 hours, now 12:30, gives 13:00. An
                     // unknown unit adds nothing on each pass, so the loop cannot end.
@@ -347,27 +347,27 @@ public sealed class DesktopNotesManager
                     {
                         if (s[1].Equals("minutes"))
                         {
-                            reminderTime = reminderTime.AddMinutes(_co);
+                            reminderTime = reminderTime.AddMinutes(interval);
                         }
                         else if (s[1].Equals("hours"))
                         {
-                            reminderTime = reminderTime.AddHours(_co);
+                            reminderTime = reminderTime.AddHours(interval);
                         }
                         else if (s[1].Equals("days"))
                         {
-                            reminderTime = reminderTime.AddDays(_co);
+                            reminderTime = reminderTime.AddDays(interval);
                         }
                         else if (s[1].Equals("weeks"))
                         {
-                            reminderTime = reminderTime.AddDays(_co * 7);
+                            reminderTime = reminderTime.AddDays(interval * 7);
                         }
                         else if (s[1].Equals("months"))
                         {
-                            reminderTime = reminderTime.AddMonths(_co);
+                            reminderTime = reminderTime.AddMonths(interval);
                         }
                         else if (s[1].Equals("years"))
                         {
-                            reminderTime = reminderTime.AddYears(_co);
+                            reminderTime = reminderTime.AddYears(interval);
                         }
                     }
                     nextReminderTime = reminderTime;
@@ -383,7 +383,7 @@ public sealed class DesktopNotesManager
                 string[] st = rem.RepeatTime.Split('|');
                 if (st.Length == 2)
                 {
-                    nextReminderTime = this.NextYear(reminderTime, nextReminderTime, Convert.ToInt32(st[1]), Convert.ToInt32(st[0]));
+                    nextReminderTime = this.NextNthWeekday(reminderTime, nextReminderTime, Convert.ToInt32(st[1]), Convert.ToInt32(st[0]));
                 }
                 break;
             case 4:
@@ -395,13 +395,13 @@ public sealed class DesktopNotesManager
                     // next time. Weekday numbers follow DayOfWeek, with 0 for Sunday. An empty
                     // list cannot match, so the search never ends.
                     DateTime _next = reminderTime.AddDays(1);
-                    int _we = (int)_next.DayOfWeek;
+                    int weekday = (int)_next.DayOfWeek;
                     bool flag = false;
                     while (!flag)
                     {
-                        foreach (string _o in stt)
+                        foreach (string listedDay in stt)
                         {
-                            if (_o.Equals(_we.ToString()) && DateKeyComparer.CompareTimeKeys(_next, DateTime.Now) > 0 && DateKeyComparer.CompareTimeKeys(_next, nextReminderTime) > 0)
+                            if (listedDay.Equals(weekday.ToString()) && DateKeyComparer.CompareTimeKeys(_next, DateTime.Now) > 0 && DateKeyComparer.CompareTimeKeys(_next, nextReminderTime) > 0)
                             {
                                 flag = true;
                                 break;
@@ -410,7 +410,7 @@ public sealed class DesktopNotesManager
                         if (!flag)
                         {
                             _next = _next.AddDays(1);
-                            _we = (int)_next.DayOfWeek;
+                            weekday = (int)_next.DayOfWeek;
                         }
                     }
                     nextReminderTime = _next;
@@ -466,20 +466,20 @@ public sealed class DesktopNotesManager
     }
 
     /// <summary>
-    /// Finds the _mon-th weekday _dayOfweek of a month, starting with the month of cur, keeping
-    /// cur's hour and minute. For example, _mon 2 and _dayOfweek 1 gives the second Monday.
+    /// Finds the _nth weekday _dayOfweek of a month, starting with the month of cur, keeping
+    /// cur's hour and minute. For example, _nth 2 and _dayOfweek 1 gives the second Monday.
     /// </summary>
-    private DateTime NextYear(DateTime cur, DateTime next, int _mon, int _dayOfweek)
+    private DateTime NextNthWeekday(DateTime cur, DateTime next, int _nth, int _dayOfweek)
     {
         int _y = cur.Year;
         int _m = cur.Month;
         int _d = cur.Day;
         int _h = cur.Hour;
         int _mm = cur.Minute;
-        TimeSpan _ts;
+        TimeSpan _nowSpan;
         DateTime _now = DateTime.Now;
         // Compares tick counts with now, so only matches later than this moment count.
-        _ts = new TimeSpan(_now.Ticks);
+        _nowSpan = new TimeSpan(_now.Ticks);
         int _mc = DateTime.DaysInMonth(_y, _m);
         bool flag = false;
         int count = 0;
@@ -491,11 +491,11 @@ public sealed class DesktopNotesManager
                 if ((int)new DateTime(_y, _m, i + 1).DayOfWeek == _dayOfweek)
                 {
                     count++;
-                    if (count == _mon)
+                    if (count == _nth)
                     {
-                        DateTime _da = new DateTime(_y, _m, i + 1, _h, _mm, 0);
-                        TimeSpan _ts2 = new TimeSpan(_da.Ticks);
-                        if (_ts2.CompareTo(_ts) > 0)
+                        DateTime _match = new DateTime(_y, _m, i + 1, _h, _mm, 0);
+                        TimeSpan _matchSpan = new TimeSpan(_match.Ticks);
+                        if (_matchSpan.CompareTo(_nowSpan) > 0)
                         {
                             _d = i + 1;
                             flag = true;
@@ -503,7 +503,7 @@ public sealed class DesktopNotesManager
                         }
                     }
                     // No later weekday in this month can be the one wanted, so stop scanning it.
-                    if (count > _mon)
+                    if (count > _nth)
                     {
                         break;
                     }
@@ -529,7 +529,7 @@ public sealed class DesktopNotesManager
         // Recurses until the result is after now and strictly after the current next time.
         if (DateKeyComparer.CompareTimeKeys(DateTime.Now, reTime) > 0 || DateKeyComparer.CompareTimeKeys(next, reTime) >= 0)
         {
-            reTime = NextYear(reTime.AddMonths(1), next, _mon, _dayOfweek);
+            reTime = NextNthWeekday(reTime.AddMonths(1), next, _nth, _dayOfweek);
         }
         return reTime;
     }
