@@ -824,7 +824,7 @@ public sealed class ReminderScheduler
     /// Buffer of due reminders. Filled while scanning ReminderList.List and emptied after
     /// processing, so the list is not changed while it is being looped over.
     /// </summary>
-    private List<ReminderModel> RemTemp = new List<ReminderModel>();
+    private List<ReminderModel> dueReminders = new List<ReminderModel>();
     public ReminderScheduler()
     {
         checkTimer = new DispatcherTimer();
@@ -861,23 +861,23 @@ public sealed class ReminderScheduler
                 {
                     if (ReminderList.List[i].IsSnooze)
                     {
-                        DateTime _te = ReminderList.List[i].SnoozeReminderTime;
-                        if (DateKeyComparer.CompareTimeKeys(_te.AddMinutes(Convert.ToDouble(ReminderList.List[i].EarlierTime)), DateTime.Now) <= 0)
+                        DateTime snoozeTime = ReminderList.List[i].SnoozeReminderTime;
+                        if (DateKeyComparer.CompareTimeKeys(snoozeTime.AddMinutes(Convert.ToDouble(ReminderList.List[i].EarlierTime)), DateTime.Now) <= 0)
                         {
-                            RemTemp.Add(ReminderList.List[i]);
+                            dueReminders.Add(ReminderList.List[i]);
                         }
                     }
                     else
                     {
                         if (DateKeyComparer.CompareTimeKeys(ReminderList.List[i].ReminderTime.AddMinutes(Convert.ToDouble(ReminderList.List[i].EarlierTime)), DateTime.Now) <= 0)
                         {
-                            RemTemp.Add(ReminderList.List[i]);
+                            dueReminders.Add(ReminderList.List[i]);
                         }
                     }
                 }
-                if (RemTemp.Count > 0)
+                if (dueReminders.Count > 0)
                 {
-                    foreach (ReminderModel re in RemTemp)
+                    foreach (ReminderModel re in dueReminders)
                     {
                         // A trash reminder sends the note to the trash on the desktop and on the
                         // memoboard without asking. Errors are ignored and nothing else is done
@@ -910,9 +910,9 @@ public sealed class ReminderScheduler
                         {
                             try
                             {
-                                ReminderAlert _ra = new ReminderAlert();
-                                _ra.Show();
-                                _ra.SetMessage(re);
+                                ReminderAlert alert = new ReminderAlert();
+                                alert.Show();
+                                alert.SetMessage(re);
                             }
                             catch { }
                             re.IsShowed = true;
@@ -951,8 +951,8 @@ public sealed class ReminderScheduler
                         }
                     }
                     // Removes by ID, so every list entry sharing a due reminder's ID goes too.
-                    ReminderList.List.RemoveAll(a => RemTemp.Select(b => b.ID).ToList().Contains(a.ID));
-                    RemTemp.Clear();
+                    ReminderList.List.RemoveAll(a => dueReminders.Select(b => b.ID).ToList().Contains(a.ID));
+                    dueReminders.Clear();
                 }
             }
         }
