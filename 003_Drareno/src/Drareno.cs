@@ -682,7 +682,7 @@ public sealed class MenuLauncher
     /// Opens the popup menu for the given type above the placement target. The memoboard tool menu
     /// opens at the mouse instead. An unknown type opens nothing.
     /// </summary>
-    public static void ShowMenu2<T>(T source, object placementTarget, MemoMenuType type)
+    public static void ShowMenu<T>(T source, object placementTarget, MemoMenuType type)
     {
         if (type == MemoMenuType.Note)
         {

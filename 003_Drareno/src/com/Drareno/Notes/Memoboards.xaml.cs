@@ -298,7 +298,7 @@ namespace com.Drareno.Notes
 
         private void MenuButton_Click(object sender, RoutedEventArgs e)
         {
-            MenuLauncher.ShowMenu2<Memoboards>(this, sender, (MemoMenuType)Enum.Parse(typeof(MemoMenuType), (string)((Button)sender).Tag));
+            MenuLauncher.ShowMenu<Memoboards>(this, sender, (MemoMenuType)Enum.Parse(typeof(MemoMenuType), (string)((Button)sender).Tag));
         }
 
         private void BoardList_SelectionChanged(object sender, SelectionChangedEventArgs e)
