@@ -994,7 +994,7 @@ public sealed class HotkeyManager
                         try
                         {
                             hotkey01 = new HotKeyRegistration(wind, _mf, _key, hm.Hotkey);
-                            hotkey01.AddPressedHandler(new HotKeyRegistration.HotKeyPressedHandler(InitMemo));
+                            hotkey01.AddPressedHandler(new HotKeyRegistration.HotKeyPressedHandler(OpenMemoboard));
                         }
                         catch (Exception ex)
                         {
@@ -1269,7 +1269,7 @@ public sealed class HotkeyManager
         return false;
     }
 
-    private void InitMemo()
+    private void OpenMemoboard()
     {
         MemoboardManager.GetInstance().ShowMemoboard(PicklistServer.GetSpecialMemoID(SpecialMemoType.New));
         MemoboardManager.GetInstance().memoboardWindow.SetFocus(null, null);
@@ -1303,10 +1303,9 @@ public sealed class HotkeyManager
     }
 
     /// <summary>
-    /// Despite the name, this only unregisters the hotkey with this id, using the keys computed
-    /// from the model.
+    /// Unregisters the hotkey with this id, using the keys computed from the model.
     /// </summary>
-    public void ReapplyHotkey(HotkeyModel hm)
+    public void UnregisterHotkey(HotkeyModel hm)
     {
         HotKeyRegistration.ModifierKeys _mf = HotKeyRegistration.ModifierKeys.None;
         System.Windows.Forms.Keys _key = System.Windows.Forms.Keys.None;
