@@ -213,11 +213,11 @@ public sealed class MemoboardManager : IDisposable
     //***************** System Resource Control *****************
     public void Dispose()
     {
-        this.ReleaseResources(true);
+        this.Dispose(true);
         GC.SuppressFinalize(this);
     }
 
-    protected void ReleaseResources(bool disposing)
+    private void Dispose(bool disposing)
     {
         if (disposing)
         {
@@ -233,6 +233,6 @@ public sealed class MemoboardManager : IDisposable
 
     ~MemoboardManager()
     {
-        ReleaseResources(false);
+        Dispose(false);
     }
 }
