@@ -63,8 +63,8 @@ public sealed partial class HotKeyRegistration
         do
         {
             tmpHandler = pressedHandle;
-            HotKeyPressedHandler disposeHandler = (HotKeyPressedHandler)Delegate.Combine(tmpHandler, Handler);
-            pressedHandle = System.Threading.Interlocked.CompareExchange<HotKeyPressedHandler>(ref PressedHandler, disposeHandler, tmpHandler);
+            HotKeyPressedHandler combinedHandler = (HotKeyPressedHandler)Delegate.Combine(tmpHandler, Handler);
+            pressedHandle = System.Threading.Interlocked.CompareExchange<HotKeyPressedHandler>(ref PressedHandler, combinedHandler, tmpHandler);
         }
         while (pressedHandle != tmpHandler);
     }
@@ -127,7 +127,7 @@ public sealed partial class HotKeyRegistration
     /// </summary>
     /// <param name="rs"></param>
     /// <returns></returns>
-    private string LCHPKeyMap(string rs)
+    private string Translate(string rs)
     {
         return libLan.I18N(rs);
     }
@@ -144,12 +144,12 @@ public sealed partial class HotKeyRegistration
         {
             if (hotKeyTable.ContainsKey(_hotKeyId))
             {
-                throw new Exception(String.Format(LCHPKeyMap("txtKeymap0001"), ShortCutStr));
+                throw new Exception(String.Format(Translate("txtKeymap0001"), ShortCutStr));
             }
 
             if (!RegisterHotKey(_windowHandle, _hotKeyId, _modifier, _vk))
             {
-                throw new Exception(String.Format(LCHPKeyMap("txtKeymap0002"), ShortCutStr));
+                throw new Exception(String.Format(Translate("txtKeymap0002"), ShortCutStr));
             }
         }
 
@@ -157,7 +157,7 @@ public sealed partial class HotKeyRegistration
         {
             if (!HookWindow(this))
             {
-                throw new Exception(String.Format(LCHPKeyMap("txtKeymap0003"), ShortCutStr));
+                throw new Exception(String.Format(Translate("txtKeymap0003"), ShortCutStr));
             }
         }
         hotKeyTable[_hotKeyId] = this;
