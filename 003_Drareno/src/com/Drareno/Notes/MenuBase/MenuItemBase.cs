@@ -41,20 +41,20 @@ namespace com.Drareno.Notes.MenuBase
 			}
 			set
 			{
-				bool takenItemBase = false;
-				MenuItemBase menuItemBase2 = default(MenuItemBase);
+				bool lockTaken = false;
+				MenuItemBase lockedItem = default(MenuItemBase);
 				try
 				{
 					// Takes a lock on the instance around the property write; the
 					// DependencyProperty itself still has to be set on the UI thread.
-					Monitor.Enter(menuItemBase2 = this, ref takenItemBase);
+					Monitor.Enter(lockedItem = this, ref lockTaken);
 					SetValue(HasSubMenuProperty, value);
 				}
 				finally
 				{
-					if (takenItemBase)
+					if (lockTaken)
 					{
-						Monitor.Exit(menuItemBase2);
+						Monitor.Exit(lockedItem);
 					}
 				}
 			}
