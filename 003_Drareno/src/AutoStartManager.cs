@@ -19,8 +19,8 @@ public sealed class AutoStartManager
         try
         {
             //windows启动项注册表中
-            RegistryKey hkml = Registry.CurrentUser;
-            RegistryKey autoStartPath = hkml.OpenSubKey(keyName, true);
+            RegistryKey currentUser = Registry.CurrentUser;
+            RegistryKey autoStartPath = currentUser.OpenSubKey(keyName, true);
             if (isAutoStart)
             {
                 string autoStartExePath = string.Empty;
