@@ -117,9 +117,9 @@ namespace com.Drareno.Notes.NoteMenus
                 SharedHolder<NoteControl>.Instance.isDirty=true;
             }
         }
-		protected override void Dispose(bool isDisposed)
+		protected override void Dispose(bool disposing)
 		{
-			base.Dispose(isDisposed);
+			base.Dispose(disposing);
 		}
  	}
 }
