@@ -601,7 +601,7 @@ public sealed class DesktopNotesManager
     /// <summary>
     /// Centred on the memoboard window with no clamp to the work area.
     /// </summary>
-    public void CenterReminderSettingOnMainWindow(NoteControl n)
+    public void CenterReminderSettingOnMemoboard(NoteControl n)
     {
         ReminderSetting rs = new ReminderSetting(n);
         rs.Left = MemoboardManager.GetInstance().memoboardWindow.Left + MemoboardManager.GetInstance().memoboardWindow.Width / 2 - rs.Width / 2;

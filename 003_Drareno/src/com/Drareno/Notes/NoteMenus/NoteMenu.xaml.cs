@@ -36,7 +36,7 @@ namespace com.Drareno.Notes.NoteMenus
             }
             if (SharedHolder<NoteControl>.Instance != null)
             {
-                DesktopNotesManager.GetInstance().CenterReminderSettingOnMainWindow(SharedHolder<NoteControl>.Instance);
+                DesktopNotesManager.GetInstance().CenterReminderSettingOnMemoboard(SharedHolder<NoteControl>.Instance);
             }
         }
 
