@@ -168,29 +168,29 @@ public sealed class MemoboardManager : IDisposable
     public Position ComputeNextPosition(MemoPosition oldPosition)
     {
         setMemoPosition(oldPosition);
-        Position memoline = new Position(note_width, note_height);
+        Position noteSize = new Position(note_width, note_height);
         //for the first time
         if (currentPosition == null)
         {
             currentPosition = new Position(0, 0);
-            if ((memoline.X + location_y_line_size + note_height) < canvas_width)
+            if ((noteSize.X + location_y_line_size + note_height) < canvas_width)
             {
                 currentPosition.X = location_y_line_size + note_height;
                 currentPosition.Y = location_y_line_size;
             }
-            else { currentPosition.X = canvas_width - memoline.X; currentPosition.Y = location_y_line_size; }
+            else { currentPosition.X = canvas_width - noteSize.X; currentPosition.Y = location_y_line_size; }
             //Ready for another line
-            line_high = line_high > memoline.Y ? line_high : memoline.Y;//According max high note
+            line_high = line_high > noteSize.Y ? line_high : noteSize.Y;//According max high note
         }
         else//line capacity to deside change line or not
         {
-            if ((currentPosition.X + memoline.X + location_y_line_size) < canvas_width)//same line
+            if ((currentPosition.X + noteSize.X + location_y_line_size) < canvas_width)//same line
             {
                 currentPosition.X = currentPosition.X + location_y_line_size;
                 //Ready for another line
-                line_high = line_high > memoline.Y ? line_high : memoline.Y;
+                line_high = line_high > noteSize.Y ? line_high : noteSize.Y;
             }
-            else if ((currentPosition.Y + line_high + memoline.Y + location_y_line_size) < canvas_height) //change line
+            else if ((currentPosition.Y + line_high + noteSize.Y + location_y_line_size) < canvas_height) //change line
             {
                 currentPosition.X = location_y_line_size + note_height + (canvasMaxMemo - 1) * location_delta;
                 currentPosition.Y += line_high + location_y_line_size; 	//Next line height
@@ -205,7 +205,7 @@ public sealed class MemoboardManager : IDisposable
         }
         //now(final) bank size
         Position memoXY = new Position(currentPosition.X, currentPosition.Y);
-        currentPosition.X += memoline.X;
+        currentPosition.X += noteSize.X;
         //new memo is base on left top(0,0)
         return memoXY;
     }
