@@ -66,7 +66,7 @@ public sealed class DesktopNotesManager
     /// <summary>
     /// Row of note stacks in use, starting at 1, used to compute the top of each new column.
     /// </summary>
-    private int daynow = 1;
+    private int stackRow = 1;
 
     private DesktopNotesManager()
     {
@@ -105,28 +105,28 @@ public sealed class DesktopNotesManager
     /// Shows or hides the footer of every loaded note, then flips the flag so the next call does
     /// the opposite.
     /// </summary>
-    public void ToggleNotesPinned()
+    public void ToggleNoteFooters()
     {
         for (int i = 0; i < Notes.Count; i++)
         {
             if (Notes[i].IsLoaded)
             {
                 Note n = Notes[i];
-                n.ShowHideFooter(_isGo);
+                n.ShowHideFooter(showFooters);
             }
         }
-        _isGo = !_isGo;
+        showFooters = !showFooters;
     }
     /// <summary>
     /// Passed to ShowHideFooter before it is flipped, so the first call passes true.
     /// </summary>
-    bool _isGo = true;
+    bool showFooters = true;
 
     /// <summary>
     /// True shows every loaded note, clears its hidden flag and sets onSpecial. False only hides it
     /// and leaves the stored flag as it is.
     /// </summary>
-    public void SetNotesVisible(bool _isHide)
+    public void SetNotesVisible(bool show)
     {
         for (int i = 0; i < Notes.Count; i++)
         {
@@ -136,7 +136,7 @@ public sealed class DesktopNotesManager
             {
                 Note n = Notes[i];
 
-                if (_isHide)
+                if (show)
                 {
                     n.Visibility = System.Windows.Visibility.Visible;
                     n.NoteInfo.IsHidden = false;
@@ -249,15 +249,15 @@ public sealed class DesktopNotesManager
             else if (FreePosition.X > SystemParameters.WorkArea.Width / 2)
             {
                 FreePosition.X = FreePosition.X - 215 - 50;
-                // Row top is (daynow - 1) * 180 + daynow * 50. Row 1 gives 50, row 2 gives 280,
+                // Row top is (stackRow - 1) * 180 + stackRow * 50. Row 1 gives 50, row 2 gives 280,
                 // row 3 gives 510.
-                FreePosition.Y = (daynow-1) * 180 + daynow * 50;
+                FreePosition.Y = (stackRow-1) * 180 + stackRow * 50;
             }
             else
             {
-                daynow++;
+                stackRow++;
                 FreePosition.X = SystemParameters.WorkArea.Width - 215 - 50;
-                FreePosition.Y = (daynow - 1) * 180 + daynow * 50;
+                FreePosition.Y = (stackRow - 1) * 180 + stackRow * 50;
             }
         }
         else
@@ -276,41 +276,41 @@ public sealed class DesktopNotesManager
     /// </summary>
     public string FormatReminderTime(DateTime time)
     {
-        string te = string.Empty;
+        string text = string.Empty;
         TimeSpan span = DateKeyComparer.ToTimeKey(time) - DateKeyComparer.ToTimeKey(DateTime.Now);
         int day = (time.Date - DateTime.Now.Date).Days;
         // A time already past is shown as firing at the next program start.
         if (span.TotalMinutes < 0)
         {
-            te = libLan.I18N("next program start");
+            text = libLan.I18N("next program start");
         }
         else
         {
             if (day >= 2)
             {
-                te = string.Format(libLan.I18N("next reminder day"), time.ToLongDateString(), time.ToShortTimeString());
+                text = string.Format(libLan.I18N("next reminder day"), time.ToLongDateString(), time.ToShortTimeString());
             }
             else if (day == 1 && span.TotalHours >= 1)
             {
-                te = string.Format(libLan.I18N("next reminder hour"), time.ToShortTimeString());
+                text = string.Format(libLan.I18N("next reminder hour"), time.ToShortTimeString());
             }
             else if (day == 0 && span.Hours >= 1)
             {
-                te = string.Format(libLan.I18N("today reminder hour"), time.ToShortTimeString());
+                text = string.Format(libLan.I18N("today reminder hour"), time.ToShortTimeString());
             }
             else if (span.TotalHours < 1 && span.TotalMinutes >= 1)
             {
                 // Both times are cut to the minute, so 12:15 seen at 12:00:30 shows 15.
-                te = string.Format(libLan.I18N("next reminder minute"), span.Minutes);
+                text = string.Format(libLan.I18N("next reminder minute"), span.Minutes);
             }
             else if (span.TotalMinutes < 1)
             {
-                te = libLan.I18N("next reminder in 1 minutes");
+                text = libLan.I18N("next reminder in 1 minutes");
             }
             
 
         }
-        return te;
+        return text;
     }
 
     /// <summary>
@@ -339,7 +339,7 @@ public sealed class DesktopNotesManager
                 // Values that do not split into exactly two parts leave the time as it is.
                 if (s.Length == 2)
                 {
-                    int _co = Convert.ToInt32(s[0]);
+                    int interval = Convert.ToInt32(s[0]);
                     // Adds the interval until the time is no longer in the past and is past the
                     // current next time. Example: 09:00 every 2 hours, now 12:30, gives 13:00. An
                     // unknown unit adds nothing on each pass, so the loop cannot end.
@@ -347,27 +347,27 @@ public sealed class DesktopNotesManager
                     {
                         if (s[1].Equals("minutes"))
                         {
-                            reminderTime = reminderTime.AddMinutes(_co);
+                            reminderTime = reminderTime.AddMinutes(interval);
                         }
                         else if (s[1].Equals("hours"))
                         {
-                            reminderTime = reminderTime.AddHours(_co);
+                            reminderTime = reminderTime.AddHours(interval);
                         }
                         else if (s[1].Equals("days"))
                         {
-                            reminderTime = reminderTime.AddDays(_co);
+                            reminderTime = reminderTime.AddDays(interval);
                         }
                         else if (s[1].Equals("weeks"))
                         {
-                            reminderTime = reminderTime.AddDays(_co * 7);
+                            reminderTime = reminderTime.AddDays(interval * 7);
                         }
                         else if (s[1].Equals("months"))
                         {
-                            reminderTime = reminderTime.AddMonths(_co);
+                            reminderTime = reminderTime.AddMonths(interval);
                         }
                         else if (s[1].Equals("years"))
                         {
-                            reminderTime = reminderTime.AddYears(_co);
+                            reminderTime = reminderTime.AddYears(interval);
                         }
                     }
                     nextReminderTime = reminderTime;
@@ -383,7 +383,7 @@ public sealed class DesktopNotesManager
                 string[] st = rem.RepeatTime.Split('|');
                 if (st.Length == 2)
                 {
-                    nextReminderTime = this.NextYear(reminderTime, nextReminderTime, Convert.ToInt32(st[1]), Convert.ToInt32(st[0]));
+                    nextReminderTime = this.NextNthWeekday(reminderTime, nextReminderTime, Convert.ToInt32(st[1]), Convert.ToInt32(st[0]));
                 }
                 break;
             case 4:
@@ -395,13 +395,13 @@ public sealed class DesktopNotesManager
                     // next time. Weekday numbers follow DayOfWeek, with 0 for Sunday. An empty
                     // list cannot match, so the search never ends.
                     DateTime _next = reminderTime.AddDays(1);
-                    int _we = (int)_next.DayOfWeek;
+                    int weekday = (int)_next.DayOfWeek;
                     bool flag = false;
                     while (!flag)
                     {
-                        foreach (string _o in stt)
+                        foreach (string listedDay in stt)
                         {
-                            if (_o.Equals(_we.ToString()) && DateKeyComparer.CompareTimeKeys(_next, DateTime.Now) > 0 && DateKeyComparer.CompareTimeKeys(_next, nextReminderTime) > 0)
+                            if (listedDay.Equals(weekday.ToString()) && DateKeyComparer.CompareTimeKeys(_next, DateTime.Now) > 0 && DateKeyComparer.CompareTimeKeys(_next, nextReminderTime) > 0)
                             {
                                 flag = true;
                                 break;
@@ -410,7 +410,7 @@ public sealed class DesktopNotesManager
                         if (!flag)
                         {
                             _next = _next.AddDays(1);
-                            _we = (int)_next.DayOfWeek;
+                            weekday = (int)_next.DayOfWeek;
                         }
                     }
                     nextReminderTime = _next;
@@ -466,20 +466,20 @@ public sealed class DesktopNotesManager
     }
 
     /// <summary>
-    /// Finds the _mon-th weekday _dayOfweek of a month, starting with the month of cur, keeping
-    /// cur's hour and minute. For example, _mon 2 and _dayOfweek 1 gives the second Monday.
+    /// Finds the _nth weekday _dayOfweek of a month, starting with the month of cur, keeping
+    /// cur's hour and minute. For example, _nth 2 and _dayOfweek 1 gives the second Monday.
     /// </summary>
-    private DateTime NextYear(DateTime cur, DateTime next, int _mon, int _dayOfweek)
+    private DateTime NextNthWeekday(DateTime cur, DateTime next, int _nth, int _dayOfweek)
     {
         int _y = cur.Year;
         int _m = cur.Month;
         int _d = cur.Day;
         int _h = cur.Hour;
         int _mm = cur.Minute;
-        TimeSpan _ts;
+        TimeSpan _nowSpan;
         DateTime _now = DateTime.Now;
         // Compares tick counts with now, so only matches later than this moment count.
-        _ts = new TimeSpan(_now.Ticks);
+        _nowSpan = new TimeSpan(_now.Ticks);
         int _mc = DateTime.DaysInMonth(_y, _m);
         bool flag = false;
         int count = 0;
@@ -491,11 +491,11 @@ public sealed class DesktopNotesManager
                 if ((int)new DateTime(_y, _m, i + 1).DayOfWeek == _dayOfweek)
                 {
                     count++;
-                    if (count == _mon)
+                    if (count == _nth)
                     {
-                        DateTime _da = new DateTime(_y, _m, i + 1, _h, _mm, 0);
-                        TimeSpan _ts2 = new TimeSpan(_da.Ticks);
-                        if (_ts2.CompareTo(_ts) > 0)
+                        DateTime _match = new DateTime(_y, _m, i + 1, _h, _mm, 0);
+                        TimeSpan _matchSpan = new TimeSpan(_match.Ticks);
+                        if (_matchSpan.CompareTo(_nowSpan) > 0)
                         {
                             _d = i + 1;
                             flag = true;
@@ -503,7 +503,7 @@ public sealed class DesktopNotesManager
                         }
                     }
                     // No later weekday in this month can be the one wanted, so stop scanning it.
-                    if (count > _mon)
+                    if (count > _nth)
                     {
                         break;
                     }
@@ -529,7 +529,7 @@ public sealed class DesktopNotesManager
         // Recurses until the result is after now and strictly after the current next time.
         if (DateKeyComparer.CompareTimeKeys(DateTime.Now, reTime) > 0 || DateKeyComparer.CompareTimeKeys(next, reTime) >= 0)
         {
-            reTime = NextYear(reTime.AddMonths(1), next, _mon, _dayOfweek);
+            reTime = NextNthWeekday(reTime.AddMonths(1), next, _nth, _dayOfweek);
         }
         return reTime;
     }
@@ -601,7 +601,7 @@ public sealed class DesktopNotesManager
     /// <summary>
     /// Centred on the memoboard window with no clamp to the work area.
     /// </summary>
-    public void CenterReminderSettingOnMainWindow(NoteControl n)
+    public void CenterReminderSettingOnMemoboard(NoteControl n)
     {
         ReminderSetting rs = new ReminderSetting(n);
         rs.Left = MemoboardManager.GetInstance().memoboardWindow.Left + MemoboardManager.GetInstance().memoboardWindow.Width / 2 - rs.Width / 2;
@@ -682,7 +682,7 @@ public sealed class MenuLauncher
     /// Opens the popup menu for the given type above the placement target. The memoboard tool menu
     /// opens at the mouse instead. An unknown type opens nothing.
     /// </summary>
-    public static void ShowMenu2<T>(T source, object placementTarget, MemoMenuType type)
+    public static void ShowMenu<T>(T source, object placementTarget, MemoMenuType type)
     {
         if (type == MemoMenuType.Note)
         {
@@ -824,7 +824,7 @@ public sealed class ReminderScheduler
     /// Buffer of due reminders. Filled while scanning ReminderList.List and emptied after
     /// processing, so the list is not changed while it is being looped over.
     /// </summary>
-    private List<ReminderModel> RemTemp = new List<ReminderModel>();
+    private List<ReminderModel> dueReminders = new List<ReminderModel>();
     public ReminderScheduler()
     {
         checkTimer = new DispatcherTimer();
@@ -861,23 +861,23 @@ public sealed class ReminderScheduler
                 {
                     if (ReminderList.List[i].IsSnooze)
                     {
-                        DateTime _te = ReminderList.List[i].SnoozeReminderTime;
-                        if (DateKeyComparer.CompareTimeKeys(_te.AddMinutes(Convert.ToDouble(ReminderList.List[i].EarlierTime)), DateTime.Now) <= 0)
+                        DateTime snoozeTime = ReminderList.List[i].SnoozeReminderTime;
+                        if (DateKeyComparer.CompareTimeKeys(snoozeTime.AddMinutes(Convert.ToDouble(ReminderList.List[i].EarlierTime)), DateTime.Now) <= 0)
                         {
-                            RemTemp.Add(ReminderList.List[i]);
+                            dueReminders.Add(ReminderList.List[i]);
                         }
                     }
                     else
                     {
                         if (DateKeyComparer.CompareTimeKeys(ReminderList.List[i].ReminderTime.AddMinutes(Convert.ToDouble(ReminderList.List[i].EarlierTime)), DateTime.Now) <= 0)
                         {
-                            RemTemp.Add(ReminderList.List[i]);
+                            dueReminders.Add(ReminderList.List[i]);
                         }
                     }
                 }
-                if (RemTemp.Count > 0)
+                if (dueReminders.Count > 0)
                 {
-                    foreach (ReminderModel re in RemTemp)
+                    foreach (ReminderModel re in dueReminders)
                     {
                         // A trash reminder sends the note to the trash on the desktop and on the
                         // memoboard without asking. Errors are ignored and nothing else is done
@@ -910,9 +910,9 @@ public sealed class ReminderScheduler
                         {
                             try
                             {
-                                ReminderAlert _ra = new ReminderAlert();
-                                _ra.Show();
-                                _ra.SetMessage(re);
+                                ReminderAlert alert = new ReminderAlert();
+                                alert.Show();
+                                alert.SetMessage(re);
                             }
                             catch { }
                             re.IsShowed = true;
@@ -951,8 +951,8 @@ public sealed class ReminderScheduler
                         }
                     }
                     // Removes by ID, so every list entry sharing a due reminder's ID goes too.
-                    ReminderList.List.RemoveAll(a => RemTemp.Select(b => b.ID).ToList().Contains(a.ID));
-                    RemTemp.Clear();
+                    ReminderList.List.RemoveAll(a => dueReminders.Select(b => b.ID).ToList().Contains(a.ID));
+                    dueReminders.Clear();
                 }
             }
         }
@@ -994,7 +994,7 @@ public sealed class HotkeyManager
                         try
                         {
                             hotkey01 = new HotKeyRegistration(wind, _mf, _key, hm.Hotkey);
-                            hotkey01.AddPressedHandler(new HotKeyRegistration.HotKeyPressedHandler(InitMemo));
+                            hotkey01.AddPressedHandler(new HotKeyRegistration.HotKeyPressedHandler(OpenMemoboard));
                         }
                         catch (Exception ex)
                         {
@@ -1269,7 +1269,7 @@ public sealed class HotkeyManager
         return false;
     }
 
-    private void InitMemo()
+    private void OpenMemoboard()
     {
         MemoboardManager.GetInstance().ShowMemoboard(PicklistServer.GetSpecialMemoID(SpecialMemoType.New));
         MemoboardManager.GetInstance().memoboardWindow.SetFocus(null, null);
@@ -1282,7 +1282,7 @@ public sealed class HotkeyManager
 
     private void ShowHideAllFooters()
     {
-        DesktopNotesManager.GetInstance().ToggleNotesPinned();
+        DesktopNotesManager.GetInstance().ToggleNoteFooters();
     }
 
     private void HideAllNotes()
@@ -1303,10 +1303,9 @@ public sealed class HotkeyManager
     }
 
     /// <summary>
-    /// Despite the name, this only unregisters the hotkey with this id, using the keys computed
-    /// from the model.
+    /// Unregisters the hotkey with this id, using the keys computed from the model.
     /// </summary>
-    public void ReapplyHotkey(HotkeyModel hm)
+    public void UnregisterHotkey(HotkeyModel hm)
     {
         HotKeyRegistration.ModifierKeys _mf = HotKeyRegistration.ModifierKeys.None;
         System.Windows.Forms.Keys _key = System.Windows.Forms.Keys.None;
