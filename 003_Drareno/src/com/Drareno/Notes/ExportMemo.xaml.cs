@@ -707,17 +707,17 @@ namespace com.Drareno.Notes
 
         public void Dispose()
         {
-            Dispose3(true);
+            Dispose(true);
             GC.SuppressFinalize(this);
         }
 
-        protected void Dispose3(bool disposing)
+        protected void Dispose(bool disposing)
         {
         }
 
         ~ExportMemo()
         {
-            Dispose3(false);
+            Dispose(false);
         }
 
         #endregion

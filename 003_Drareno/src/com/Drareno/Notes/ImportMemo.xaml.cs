@@ -112,17 +112,17 @@ namespace com.Drareno.Notes
 
         public void Dispose()
         {
-            Dispose4(true);
+            Dispose(true);
             GC.SuppressFinalize(this);
         }
 
-        protected void Dispose4(bool disposing)
+        protected void Dispose(bool disposing)
         {
         }
 
         ~ImportMemo()
         {
-            Dispose4(false);
+            Dispose(false);
         }
         #endregion
 
