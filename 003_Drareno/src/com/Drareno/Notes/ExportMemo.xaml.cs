@@ -118,21 +118,21 @@ namespace com.Drareno.Notes
             memoMBRoot.Children.Add(image);
 
             //设置checkbox的名称
-            string name3 = GetResourceString("107");
+            string caption = GetResourceString("107");
 
-            CheckBox name2 = new CheckBox();
-            name2.Content = name3;
+            CheckBox checkBox = new CheckBox();
+            checkBox.Content = caption;
             // Each checkbox keeps its own tree node in Tag, so CheckBox_Checked can reach that
             // node's children.
-            name2.Tag = root;
-            memoMBRoot.Children.Add(name2);
-            name2.Checked += new RoutedEventHandler(CheckBox_Checked);
-            name2.Unchecked += new RoutedEventHandler(CheckBox_UnChecked);
+            checkBox.Tag = root;
+            memoMBRoot.Children.Add(checkBox);
+            checkBox.Checked += new RoutedEventHandler(CheckBox_Checked);
+            checkBox.Unchecked += new RoutedEventHandler(CheckBox_UnChecked);
 
             root.Header = memoMBRoot;
             // The root stands for the main board and uses the Memo special ID as both its ID and
             // its parent ID. DelCheckedID reads this ID when the root box is ticked.
-            root.Tag = new MemoboardModel(PicklistServer.GetSpecialMemoID(SpecialMemoType.Memo), PicklistServer.GetSpecialMemoID(SpecialMemoType.Memo), name3, null, false, DateTime.Now, DateTime.Now);
+            root.Tag = new MemoboardModel(PicklistServer.GetSpecialMemoID(SpecialMemoType.Memo), PicklistServer.GetSpecialMemoID(SpecialMemoType.Memo), caption, null, false, DateTime.Now, DateTime.Now);
 
             MemoTree.Items.Add(root);
             root.IsExpanded = true;
@@ -229,8 +229,8 @@ namespace com.Drareno.Notes
             // The top margin sets the daily node apart from the board tree above it.
             daily.Margin = new Thickness(0, 10, 0, 0);
 
-            StackPanel memoMBRoot = new StackPanel();
-            memoMBRoot.Orientation = Orientation.Horizontal;
+            StackPanel header = new StackPanel();
+            header.Orientation = Orientation.Horizontal;
 
             Image image = new Image();
             image.Height = 16;
@@ -240,23 +240,23 @@ namespace com.Drareno.Notes
 
             //设置图片间距
             image.Margin = new Thickness(0, 0, 3, 0);
-            memoMBRoot.Children.Add(image);
+            header.Children.Add(image);
 
             //设置checkbox的名称
-            string name3 = GetResourceString("108");
+            string caption = GetResourceString("108");
 
-            CheckBox name2 = new CheckBox();
-            name2.Content = name3;
-            name2.Checked += new RoutedEventHandler(CheckBox_Checked);
-            name2.Unchecked += new RoutedEventHandler(CheckBox_UnChecked);
-            name2.Tag = daily;
+            CheckBox checkBox = new CheckBox();
+            checkBox.Content = caption;
+            checkBox.Checked += new RoutedEventHandler(CheckBox_Checked);
+            checkBox.Unchecked += new RoutedEventHandler(CheckBox_UnChecked);
+            checkBox.Tag = daily;
 
-            memoMBRoot.Children.Add(name2);
+            header.Children.Add(checkBox);
 
-            daily.Header = memoMBRoot;
+            daily.Header = header;
             // Uses the Daily special ID for both ID and parent ID, plus the daily window position.
             // It has no children, so ticking it ticks nothing else.
-            daily.Tag = new MemoboardModel(PicklistServer.GetSpecialMemoID(SpecialMemoType.Daily), PicklistServer.GetSpecialMemoID(SpecialMemoType.Daily), name3, MemoboardManager.GetInstance().memoboardWindow.GetDailyPosition(), false, DateTime.Now, DateTime.Now);
+            daily.Tag = new MemoboardModel(PicklistServer.GetSpecialMemoID(SpecialMemoType.Daily), PicklistServer.GetSpecialMemoID(SpecialMemoType.Daily), caption, MemoboardManager.GetInstance().memoboardWindow.GetDailyPosition(), false, DateTime.Now, DateTime.Now);
 
             MemoTree.Items.Add(daily);
         }
@@ -289,15 +289,15 @@ namespace com.Drareno.Notes
                     {
                         if (subitem.Header is StackPanel)
                         {
-                            StackPanel memoMBRoot = subitem.Header as StackPanel;
-                            if (memoMBRoot.Children[1] is CheckBox)
+                            StackPanel header = subitem.Header as StackPanel;
+                            if (header.Children[1] is CheckBox)
                             {
-                                CheckBox name2 = memoMBRoot.Children[1] as CheckBox;
-                                if (name2.IsChecked.HasValue)
+                                CheckBox childBox = header.Children[1] as CheckBox;
+                                if (childBox.IsChecked.HasValue)
                                 {
-                                    if (name2.IsChecked.Value) continue;
+                                    if (childBox.IsChecked.Value) continue;
                                 }
-                                name2.IsChecked = true;
+                                childBox.IsChecked = true;
                             }
                         }
                     }
@@ -316,12 +316,12 @@ namespace com.Drareno.Notes
             // into every child. IsChecked.Value throws if a box is left in the null state.
             if (item.Header is StackPanel)
             {
-                StackPanel memoMBRoot = item.Header as StackPanel;
-                if (memoMBRoot.Children[1] is CheckBox)
+                StackPanel header = item.Header as StackPanel;
+                if (header.Children[1] is CheckBox)
                 {
-                    CheckBox name2 = memoMBRoot.Children[1] as CheckBox;
-                    bool? isCKd = name2.IsChecked;
-                    if (isCKd.Value)
+                    CheckBox checkBox = header.Children[1] as CheckBox;
+                    bool? isChecked = checkBox.IsChecked;
+                    if (isChecked.Value)
                     {
                         // Every node built by LoadMemoTree carries a MemoboardModel in Tag.
                         _memoIDs.Add((item.Tag as MemoboardModel).ID);
@@ -334,11 +334,11 @@ namespace com.Drareno.Notes
                 {
                     if (subitem.Header is StackPanel)
                     {
-                        StackPanel memoMBRoot = subitem.Header as StackPanel;
-                        if (memoMBRoot.Children[1] is CheckBox)
+                        StackPanel header = subitem.Header as StackPanel;
+                        if (header.Children[1] is CheckBox)
                         {
-                            CheckBox name2 = memoMBRoot.Children[1] as CheckBox;
-                            if (name2.IsChecked.Value)
+                            CheckBox childBox = header.Children[1] as CheckBox;
+                            if (childBox.IsChecked.Value)
                             {
                                 _memoIDs.Add((subitem.Tag as MemoboardModel).ID);
                             }
@@ -600,8 +600,8 @@ namespace com.Drareno.Notes
             FileStream stream = new FileStream(path, FileMode.Create);
 
             // GetBytes emits no byte order mark, so the file is UTF-8 without a BOM.
-            byte[] data2 = new UTF8Encoding().GetBytes(taskDetail.ToString());
-            stream.Write(data2, 0, data2.Length);
+            byte[] bytes = new UTF8Encoding().GetBytes(taskDetail.ToString());
+            stream.Write(bytes, 0, bytes.Length);
             stream.Flush();
             stream.Close();
         }
@@ -631,8 +631,8 @@ namespace com.Drareno.Notes
                 FileStream stream = new FileStream(filePath, FileMode.Create);
 
                 // Only Content goes into each file. Title, dates and rich body are left out.
-                byte[] data2 = new UTF8Encoding().GetBytes(row["Content"].ToString());
-                stream.Write(data2, 0, data2.Length);
+                byte[] bytes = new UTF8Encoding().GetBytes(row["Content"].ToString());
+                stream.Write(bytes, 0, bytes.Length);
                 stream.Flush();
                 stream.Close();
             }
@@ -697,8 +697,8 @@ namespace com.Drareno.Notes
 
             FileStream stream = new FileStream(path, FileMode.Create);
 
-            byte[] data2 = new UTF8Encoding().GetBytes(taskDetail.ToString());
-            stream.Write(data2, 0, data2.Length);
+            byte[] bytes = new UTF8Encoding().GetBytes(taskDetail.ToString());
+            stream.Write(bytes, 0, bytes.Length);
             stream.Flush();
             stream.Close();
         }
