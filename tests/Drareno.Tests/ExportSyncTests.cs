@@ -63,7 +63,7 @@ namespace Drareno.Tests
             Assert.Equal("Work", read.Caption);
             List<Guid> ticked = new List<Guid> { a.ID, b.ID };
 
-            // Save2Daily without and with the protect box.
+            // Save2DB without and with the protect box.
             string without = TempFile(".sondb");
             BackupControler.Export2DB(ticked, false, without);
             Assert.Equal(new[] { onA.ID }, new NoteServer().GetAllDataList(without).Select(n => n.ID));

@@ -131,7 +131,7 @@ namespace com.Drareno.Notes
 
             root.Header = memoMBRoot;
             // The root stands for the main board and uses the Memo special ID as both its ID and
-            // its parent ID. DelCheckedID reads this ID when the root box is ticked.
+            // its parent ID. CollectCheckedIDs reads this ID when the root box is ticked.
             root.Tag = new MemoboardModel(PicklistServer.GetSpecialMemoID(SpecialMemoType.Memo), PicklistServer.GetSpecialMemoID(SpecialMemoType.Memo), caption, null, false, DateTime.Now, DateTime.Now);
 
             MemoTree.Items.Add(root);
@@ -196,7 +196,7 @@ namespace com.Drareno.Notes
                 cb.Tag = item;
 
                 // The header must stay image at index 0 and checkbox at index 1. CheckBox_Checked
-                // and DelCheckedID both read Children[1].
+                // and CollectCheckedIDs both read Children[1].
                 child.Children.Add(cb);
 
                 item.Header = child;
@@ -310,7 +310,7 @@ namespace com.Drareno.Notes
         /// Iteration treeview to get checked item's id.
         /// </summary>
         /// <param name="item"></param>
-        private void DelCheckedID(TreeViewItem item)
+        private void CollectCheckedIDs(TreeViewItem item)
         {
             // Adds this node's ID if its box is ticked, then each ticked child's ID, then recurses
             // into every child. IsChecked.Value throws if a box is left in the null state.
@@ -344,7 +344,7 @@ namespace com.Drareno.Notes
                             }
                         }
                     }
-                    DelCheckedID(subitem);
+                    CollectCheckedIDs(subitem);
                 }
             }
         }
@@ -365,7 +365,7 @@ namespace com.Drareno.Notes
                 _memoIDs.Clear();
                 foreach (TreeViewItem item in this.MemoTree.Items)
                 {
-                    DelCheckedID(item);
+                    CollectCheckedIDs(item);
                 }
                 // With nothing ticked, the wizard stays on the selection page.
                 if (_memoIDs.Count < 1) return;
@@ -410,7 +410,7 @@ namespace com.Drareno.Notes
                     else if (((ListBoxItem)ExportFormatList.SelectedItem).Tag.Equals(
                         "5"))
                     {
-                        Save2Daily(_memoIDs, ProtectCheckBox.IsChecked.Value, PathTextBox.Text);
+                        Save2DB(_memoIDs, ProtectCheckBox.IsChecked.Value, PathTextBox.Text);
                     }
                     else if (((ListBoxItem)ExportFormatList.SelectedItem).Tag.Equals(
                         "6"))
@@ -641,7 +641,7 @@ namespace com.Drareno.Notes
         /// <summary>
         /// Save to sondb file
         /// </summary>
-        private void Save2Daily(List<Guid> ids, bool encryption, string path)
+        private void Save2DB(List<Guid> ids, bool encryption, string path)
         {
             // Format 5 hands the same IDs and protect flag to the backup database writer.
             BackupControler.Export2DB(ids, encryption, path);
