@@ -667,20 +667,20 @@ namespace com.Drareno.Notes
                     i++;
                     // Column order: number, subject, board name or DAILY, rich body, edit date,
                     // create date, body text.
-                    string memoboard = @"<tr><td>{0}</td><td>{1}</td><td>{2}</td><td>{3}</td><td>{4}</td><td>{5}</td><td>{6}</td></tr>";
-                    string str = string.Empty;
+                    string rowFormat = @"<tr><td>{0}</td><td>{1}</td><td>{2}</td><td>{3}</td><td>{4}</td><td>{5}</td><td>{6}</td></tr>";
+                    string boardName = string.Empty;
                     if (new Guid(row["PId"].ToString()) == PicklistServer.GetSpecialMemoID(SpecialMemoType.Daily))
                     {
-                        str = "DAILY";
+                        boardName = "DAILY";
                     }
                     else
                     {
-                        str = new MemoboardServer().GetEntity(new Guid(row["PId"].ToString()))?.Caption;
+                        boardName = new MemoboardServer().GetEntity(new Guid(row["PId"].ToString()))?.Caption;
                     }
                     taskDetail.Append(
-                        string.Format(memoboard, i,
+                        string.Format(rowFormat, i,
                         row["Title"].ToString(),
-                        str,
+                        boardName,
                         server.GetEntity(new Guid(row["Id"].ToString())).Rtf,
                         row["ModifyTime"].ToString(),
                         row["CreateTime"].ToString(),
