@@ -14,7 +14,7 @@ namespace com.Drareno.Notes
 		public OpenTrip()
 		{
 			InitializeComponent();
-			Language();
+			InitLanguage();
 		}
 
 		private string I18N(string s)
@@ -23,7 +23,7 @@ namespace com.Drareno.Notes
 		}
 		
 		//设置内容
-		private void Language()
+		private void InitLanguage()
 		{
 			FontFamily = Resource.libLan.Instance().FontFamily;
 			Title = I18N(COD.LT_87);
