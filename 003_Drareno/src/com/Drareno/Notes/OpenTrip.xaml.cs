@@ -26,10 +26,10 @@ namespace com.Drareno.Notes
 		private void InitLanguage()
 		{
 			FontFamily = Resource.libLan.Instance().FontFamily;
-			Title = I18N(COD.LT_87);
-			remindCheckBox.Content = I18N(COD.LT_83);
-			captionText.Text = I18N(COD.LT_86);
-			closeButton.Content = I18N(COD.LT_76);
+			Title = I18N(COD.Title);
+			remindCheckBox.Content = I18N(COD.NoRemind);
+			captionText.Text = I18N(COD.Caption);
+			closeButton.Content = I18N(COD.Close);
 		}
 
 		void Win_Loaded(object sender, RoutedEventArgs e)
@@ -47,7 +47,7 @@ namespace com.Drareno.Notes
 			// it wraps back to 1, never 0.
 			imageIndex = imageIndex > 5 ? 1 : imageIndex;
 			slideImage.Source = new BitmapImage(new Uri(COD.apppath 
-				+ COD.L3 + imageIndex.ToString() + COD.L9, UriKind.RelativeOrAbsolute));
+				+ COD.SlideFolder + imageIndex.ToString() + COD.SlideExtension, UriKind.RelativeOrAbsolute));
 		}
 
 		private void Win_Activated(object sender, EventArgs e)
