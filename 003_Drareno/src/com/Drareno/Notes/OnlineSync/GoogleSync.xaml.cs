@@ -152,7 +152,7 @@ namespace com.Drareno.Notes.OnlineSync
 
                 ShowInfo(I18N("web.SynchroWindow.lookup.info")); 
                 List<Google.Apis.Drive.v2.Data.File> fileList = GDriveOp.RetrieveAllFiles(GDriveOp.DriveService);
-                bool bNewDB = false;
+                bool bRemoteFound = false;
 
                 Google.Apis.Drive.v2.Data.File myFile = null;
                 if (fileList != null && fileList.Count > 0)
@@ -162,9 +162,9 @@ namespace com.Drareno.Notes.OnlineSync
                         if (file.Title.Equals(AppFilePath.tempDBName))
                         {
                             myFile = file;
-                            // bNewDB is true when a remote copy was found, and selects the
+                            // bRemoteFound is true when a remote copy was found, and selects the
                             // merge-and-update path below.
-                            bNewDB = true;
+                            bRemoteFound = true;
                             break;
                         }
                     }
@@ -195,7 +195,7 @@ namespace com.Drareno.Notes.OnlineSync
 
                 // With no remote database the local notes are exported to a new file and uploaded;
                 // otherwise the download is merged and the same remote file is updated.
-                if (!bNewDB)
+                if (!bRemoteFound)
                 {
                     BackupControler.ExportAll2DB(bMergeRemote, AppFilePath.GetTempDbFile());
                     ShowInfo(I18N("web.SynchroWindow.CreateLocal.info")); 
