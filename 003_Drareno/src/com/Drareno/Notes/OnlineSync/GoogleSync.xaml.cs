@@ -106,7 +106,7 @@ namespace com.Drareno.Notes.OnlineSync
 
             // IsChecked.Value assumes two-state check boxes; a null state would throw here.
             bool bMergeRemote = AutoSyncCheckBox.IsChecked.Value;
-            string strPwd = EmailTextBox.Text;
+            string strAccount = EmailTextBox.Text;
             bool bLock = EncryptCheckBox.IsChecked.Value;
 
             // Both buttons stay disabled until the worker thread re-enables them on the
@@ -138,17 +138,17 @@ namespace com.Drareno.Notes.OnlineSync
             // Sync runs off the UI thread; every UI update from it must go through the Dispatcher.
             Thread t = new Thread(delegate()
             {
-                SyncWithDrive(bLock, strPwd, bMergeRemote);
+                SyncWithDrive(bLock, strAccount, bMergeRemote);
             });
             t.Start();
         }
 
-        public void SyncWithDrive(bool bLock, string strPwd, bool bMergeRemote)
+        public void SyncWithDrive(bool bLock, string strAccount, bool bMergeRemote)
         {
             try
             {
                 ShowInfo(I18N("web.SynchroWindow.secpin.info")); 
-                GDriveOp.LoginDrive(strPwd, bLock);
+                GDriveOp.LoginDrive(strAccount, bLock);
 
                 ShowInfo(I18N("web.SynchroWindow.lookup.info")); 
                 List<Google.Apis.Drive.v2.Data.File> fileList = GDriveOp.RetrieveAllFiles(GDriveOp.DriveService);
