@@ -257,7 +257,7 @@ namespace com.Drareno.Notes.OnlineSync
             ThreadPassInfo tInfo = new ThreadPassInfo();
             tInfo.strInfo = info;
             tInfo.bAllowFull = bAllowFull;
-            tInfo.p = this;
+            tInfo.window = this;
             // ContextIdle priority lets status messages appear after pending UI work.
             this.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new ThreadStart(tInfo.FlashInfo));
         }

@@ -8,11 +8,11 @@ namespace com.Drareno.Notes.OnlineSync
     {
         public string strInfo;
         public bool bAllowFull;
-        public GoogleSync p;
+        public GoogleSync window;
 
         public void FlashInfo()
         {
-            p.StatusText.Text = strInfo;
+            window.StatusText.Text = strInfo;
         }
     }
 }
