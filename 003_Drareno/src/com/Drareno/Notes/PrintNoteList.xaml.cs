@@ -84,20 +84,20 @@ namespace com.Drareno.Notes
 		/// Adds a bold 13-point title line framed by arrows, then moves every block of the note
 		/// into the shared document. A null document adds the title alone.
 		/// </summary>
-		private void FormatDocument(string Title, FlowDocument temp)
+		private void FormatDocument(string Title, FlowDocument source)
 		{
 			Paragraph p = new Paragraph();
 			p.Inlines.Add("↓" + Title + "↓");
 			p.FontSize = 13;
 			p.FontWeight = FontWeights.Bold;
 			tempDoc.Blocks.Add(p);
-			if (temp != null)
+			if (source != null)
 			{
 
 				// The blocks are copied into a list first, because adding a block to tempDoc takes
 				// it out of the source document and would change the collection while it is being
 				// walked.
-				System.Collections.Generic.List<Block> blcokcollection = new System.Collections.Generic.List<Block>(temp.Blocks);
+				System.Collections.Generic.List<Block> blcokcollection = new System.Collections.Generic.List<Block>(source.Blocks);
 				foreach (Block b in blcokcollection)
 				{
 					tempDoc.Blocks.Add(b);
@@ -218,18 +218,18 @@ namespace com.Drareno.Notes
 			{
 				// Pages use PaperSize and PageMargin, so changes made in page setup count on the
 				// next print.
-				System.Windows.Documents.DocumentPaginator ssourcePag = DocumentPrinter.CreatePaginator(NoteViewer, this.PaperSize, this.PageMargin);
-				pd.PrintDocument(ssourcePag, "Sonote");
+				System.Windows.Documents.DocumentPaginator paginator = DocumentPrinter.CreatePaginator(NoteViewer, this.PaperSize, this.PageMargin);
+				pd.PrintDocument(paginator, "Sonote");
 			}
 		}
 
 		private void ViewPrint(object sender, RoutedEventArgs e)
 		{
-			PrintPreview s = new PrintPreview();
+			PrintPreview preview = new PrintPreview();
             // The preview uses the same size and margin as printing, so it shows the same page
             // layout.
-            s.PrintTarget.Document = DocumentPrinter.CreateXpsSource(NoteViewer, this.PaperSize, this.PageMargin);
-			s.ShowDialog();
+            preview.PrintTarget.Document = DocumentPrinter.CreateXpsSource(NoteViewer, this.PaperSize, this.PageMargin);
+			preview.ShowDialog();
 		}
 
 		#endregion
