@@ -320,8 +320,7 @@ namespace com.Drareno.Notes
                 if (header.Children[1] is CheckBox)
                 {
                     CheckBox checkBox = header.Children[1] as CheckBox;
-                    bool? isChecked = checkBox.IsChecked;
-                    if (isChecked.Value)
+                    if (checkBox.IsChecked.Value)
                     {
                         // Every node built by LoadMemoTree carries a MemoboardModel in Tag.
                         _memoIDs.Add((item.Tag as MemoboardModel).ID);
