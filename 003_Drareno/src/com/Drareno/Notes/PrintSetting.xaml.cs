@@ -14,11 +14,11 @@ namespace com.Drareno.Notes
     {
         private PrintNoteList window;
 
-        public PrintSetting(PrintNoteList d)
+        public PrintSetting(PrintNoteList listWindow)
         {
             InitializeComponent();
             ChangeLanguage();
-            window = d;
+            window = listWindow;
         }
 
         //根据多语言的值获取多语言的文本
