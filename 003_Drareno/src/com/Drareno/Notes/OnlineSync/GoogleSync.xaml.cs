@@ -106,7 +106,7 @@ namespace com.Drareno.Notes.OnlineSync
 
             // IsChecked.Value assumes two-state check boxes; a null state would throw here.
             bool bMergeRemote = AutoSyncCheckBox.IsChecked.Value;
-            string strPwd = EmailTextBox.Text;
+            string strAccount = EmailTextBox.Text;
             bool bLock = EncryptCheckBox.IsChecked.Value;
 
             // Both buttons stay disabled until the worker thread re-enables them on the
@@ -138,21 +138,21 @@ namespace com.Drareno.Notes.OnlineSync
             // Sync runs off the UI thread; every UI update from it must go through the Dispatcher.
             Thread t = new Thread(delegate()
             {
-                SyncWithDrive(bLock, strPwd, bMergeRemote);
+                SyncWithDrive(bLock, strAccount, bMergeRemote);
             });
             t.Start();
         }
 
-        public void SyncWithDrive(bool bLock, string strPwd, bool bMergeRemote)
+        public void SyncWithDrive(bool bLock, string strAccount, bool bMergeRemote)
         {
             try
             {
                 ShowInfo(I18N("web.SynchroWindow.secpin.info")); 
-                GDriveOp.LoginDrive(strPwd, bLock);
+                GDriveOp.LoginDrive(strAccount, bLock);
 
                 ShowInfo(I18N("web.SynchroWindow.lookup.info")); 
                 List<Google.Apis.Drive.v2.Data.File> fileList = GDriveOp.RetrieveAllFiles(GDriveOp.DriveService);
-                bool bNewDB = false;
+                bool bRemoteFound = false;
 
                 Google.Apis.Drive.v2.Data.File myFile = null;
                 if (fileList != null && fileList.Count > 0)
@@ -162,9 +162,9 @@ namespace com.Drareno.Notes.OnlineSync
                         if (file.Title.Equals(AppFilePath.tempDBName))
                         {
                             myFile = file;
-                            // bNewDB is true when a remote copy was found, and selects the
+                            // bRemoteFound is true when a remote copy was found, and selects the
                             // merge-and-update path below.
-                            bNewDB = true;
+                            bRemoteFound = true;
                             break;
                         }
                     }
@@ -195,7 +195,7 @@ namespace com.Drareno.Notes.OnlineSync
 
                 // With no remote database the local notes are exported to a new file and uploaded;
                 // otherwise the download is merged and the same remote file is updated.
-                if (!bNewDB)
+                if (!bRemoteFound)
                 {
                     BackupControler.ExportAll2DB(bMergeRemote, AppFilePath.GetTempDbFile());
                     ShowInfo(I18N("web.SynchroWindow.CreateLocal.info")); 
@@ -257,7 +257,7 @@ namespace com.Drareno.Notes.OnlineSync
             ThreadPassInfo tInfo = new ThreadPassInfo();
             tInfo.strInfo = info;
             tInfo.bAllowFull = bAllowFull;
-            tInfo.p = this;
+            tInfo.window = this;
             // ContextIdle priority lets status messages appear after pending UI work.
             this.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new ThreadStart(tInfo.FlashInfo));
         }
