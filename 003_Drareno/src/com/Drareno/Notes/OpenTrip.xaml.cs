@@ -80,17 +80,17 @@ namespace com.Drareno.Notes
 
 		public void Dispose()
 		{
-			DisposeCore(true);
+			Dispose(true);
 			GC.SuppressFinalize(this);
 		}
 
-		protected void DisposeCore(bool disposing)
+		protected void Dispose(bool disposing)
 		{
 		}
 
 		~OpenTrip()
 		{
-			DisposeCore(false);
+			Dispose(false);
 		}
 	}
 }

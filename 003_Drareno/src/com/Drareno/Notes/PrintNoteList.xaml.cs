@@ -238,16 +238,16 @@ namespace com.Drareno.Notes
 
 		public void Dispose()
 		{
-			this.ReleaseResources(true);
+			this.Dispose(true);
 			GC.SuppressFinalize(this);
 		}
 
-		protected void ReleaseResources(bool disposing)
+		protected void Dispose(bool disposing)
 		{ HeaderText = null; tempDoc = null; }
 
 		~PrintNoteList()
 		{
-			this.ReleaseResources(false);
+			this.Dispose(false);
 		}
 
 		#endregion

@@ -153,11 +153,11 @@ namespace com.Drareno.Notes
 
         public void Dispose()
         {
-            ReleaseResources(true);
+            Dispose(true);
             GC.SuppressFinalize(this);
         }
 
-        protected void ReleaseResources(bool disposing)
+        protected void Dispose(bool disposing)
         {
             // Only drops the reference to the owning list window. Nothing else is held.
             window = null;
@@ -165,7 +165,7 @@ namespace com.Drareno.Notes
 
         ~PrintSetting()
         {
-            ReleaseResources(false);
+            Dispose(false);
         }
     }
 }

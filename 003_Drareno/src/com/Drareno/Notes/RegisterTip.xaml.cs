@@ -123,16 +123,16 @@ namespace com.Drareno.Notes
         string subkeyStr = "S3pOS0t6NlhKa2RqTmFRdFZ3TnVYdz09";
         public void Dispose()
         {
-            ReleaseResources(true);
+            Dispose(true);
             GC.SuppressFinalize(this);
         }
-        protected void ReleaseResources(bool disposing)
+        protected void Dispose(bool disposing)
         {
         }
 
         ~RegisterTip()
         {
-            ReleaseResources(false);
+            Dispose(false);
         }
 
         void RegisterTip_Loaded(object sender, RoutedEventArgs e)
